@@ -478,6 +478,10 @@ public class AdMgr:MonoBehaviour
                 {
                     _ChapterMain.OnUnlockChapterFailed();
                 }
+                else if (videoType == VideoType.Ticket)
+                {
+                    _ChapterMain.OnAdVideoFailed();
+                }
                 // Reset so a later request does not start partway through the count.
                 TryTime = 0;
             }
@@ -603,6 +607,10 @@ public class AdMgr:MonoBehaviour
                 else if (adMgr.videoType == VideoType.UnlockChapter)
                 {
                     adMgr._ChapterMain.OnAdVideoCloseUnlockChapter();
+                }
+                else if (adMgr.videoType == VideoType.Ticket)
+                {
+                    adMgr._ChapterMain.OnAdVideoClose();
                 }
                 else
                 {

@@ -95,6 +95,7 @@ public class ChapterMain : MonoBehaviour
         vp.Stop();
 
         StartCoroutine(Timer());
+        StartCoroutine(HeartRecoverTimer());
 
         StartCoroutine(Singleton<MsgHandle>.Instance.SendGetShareVideoMsg(OnGetShareVideoAck));
     }
@@ -250,8 +251,16 @@ public class ChapterMain : MonoBehaviour
         return Math.Floor(DValue);
     }
 
+    /// <summary>
+    /// Shows the tickets against the recover cap in key "104"; the countdown shows only below it.
+    /// </summary>
     private void UpdateHeart()
     {
+        int CurPoint = int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("ticket").ToString());
+        int MaxCanRecoverPoint = int.Parse(Singleton<ConfigTable>.Instance.BaseDataTable.GetField("104").GetField("value").ToString());
+        HeartTxt.text = CurPoint.ToString();
+        HeartProgress.fillAmount = (float)CurPoint / MaxCanRecoverPoint;
+        TimeToRecoverRoot.SetActive(CurPoint < MaxCanRecoverPoint);
     }
 
     private void InitChapterItem()
@@ -514,14 +523,14 @@ public class ChapterMain : MonoBehaviour
             _LevelTxt.text = ChapterId.ToString();
 
             // Chapters reached show the badge and number. The current chapter shows its badge only
-            // when state >= 0.
+            // when it is finished (state > 0).
             if (Chapter >= ChapterId)
             {
                 _TitleImg.gameObject.SetActive(true);
                 if (Chapter == ChapterId)
                 {
                     _TitleImg.gameObject.SetActive(false);
-                    if (int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("state").ToString()) >= 0)
+                    if (int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("state").ToString()) > 0)
                     {
                         _TitleImg.gameObject.SetActive(true);
                         _TitleImg.sprite = Singleton<Global>.Instance.LoadTexRes("ui/list/list_bg_11");
@@ -703,7 +712,24 @@ public class ChapterMain : MonoBehaviour
     void OnAgainBtn()
     {
         ClickSnd.Play();
-        StartCoroutine(Singleton<MsgHandle>.Instance.SendAddPointNewMsg(OnAddPointAck));
+        // The replay starts at once only after the FreeReplay flag is set by
+        // OnAdVideoCloseUnlockReplay. Otherwise the unlock window is shown for an ad.
+        int CurReplay = PlayerPrefs.GetInt(Singleton<Global>.Instance.FreeReplay, 0);
+        if (CurReplay == 1)
+        {
+            StartCoroutine(Singleton<MsgHandle>.Instance.SendWatchAgainMsg(Singleton<Global>.Instance.ChapterIndex, WatchAgainAck));
+        }
+        else
+        {
+            if (_UnlockUI)
+            {
+                _UnlockUI.FillInfo(VideoType.UnlockReplay);
+            }
+            if (UnlockWnd)
+            {
+                UnlockWnd.SetActive(true);
+            }
+        }
     }
 
     /// <summary>
@@ -772,10 +798,9 @@ public class ChapterMain : MonoBehaviour
             if (_movie)
             {
                 int count = _movie.Count;
-                // The integer Random.Range excludes its upper bound, so this picks 0..count-2 and
-                // the key is 1..count-1; the entry keyed by count is never chosen. The list is
-                // expected to use keys "1".."count".
-                int rand = UnityEngine.Random.Range(0, count - 1);
+                // The integer Random.Range excludes its upper bound, so this picks 0..count-1 and
+                // the key is 1..count. The list is expected to use keys "1".."count".
+                int rand = UnityEngine.Random.Range(0, count);
                 JSONObject m_video = _movie.GetField((rand + 1).ToString());
                 if (m_video)
                 {
@@ -813,9 +838,8 @@ public class ChapterMain : MonoBehaviour
             yield break;
         }
         string writePath = Application.persistentDataPath + "/" + FileName + ".mp4";
-        // FileMode.OpenOrCreate does not truncate, so a shorter download over an older, longer
-        // file leaves old bytes after the new data.
-        FileStream fs1 = File.Open(writePath, FileMode.OpenOrCreate);
+        // FileMode.Create truncates, so an older, longer file leaves no bytes behind.
+        FileStream fs1 = File.Open(writePath, FileMode.Create);
         fs1.Write(www.bytes, 0, www.bytesDownloaded);
         fs1.Close();
 

@@ -112,7 +112,7 @@ public class ConfigTable : Singleton<ConfigTable> {
             {
                 return LoveQuestionScoreDataTable.list[i];
             }
-            else if (jsonObj.IsObject && jsonObj.list.Count == 2)
+            else if (jsonObj.IsArray && jsonObj.list.Count == 2)
             {
                 if (Score >= int.Parse(jsonObj.list[0].ToString()) && Score <= int.Parse(jsonObj.list[1].ToString()))
                 {

@@ -47,6 +47,8 @@ public class LoveResultUI : MonoBehaviour
             // new data replaces "propose".
             StartCoroutine(Singleton<MsgHandle>.Instance.SendReportAnswerMsg(Singleton<Global>.Instance.LoveQuestionAnswer));
         }
+        // Claims the reward for this score; the ack stores the new attempt count.
+        StartCoroutine(Singleton<MsgHandle>.Instance.SendAnswerPriceMsg(Singleton<Global>.Instance.LoveQuestionAnswer, OnAnswerPriceAck));
 
         // The event is logged only when the score item carries an id; level "4" marks the result
         // page, and "3" on the start button marks the quiz start.

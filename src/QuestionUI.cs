@@ -106,9 +106,18 @@ public class QuestionUI : MonoBehaviour {
                 ChoiceBTipsTxt.gameObject.SetActive(true);
             }
         }
+        else
+        {
+            // No record for this plot yet: no marks, both tips.
+            ChoiceAState.gameObject.SetActive(false);
+            ChoiceATipsNode.SetActive(true);
+            ChoiceATipsTxt.gameObject.SetActive(true);
+            ChoiceBState.gameObject.SetActive(false);
+            ChoiceBTipsNode.SetActive(true);
+            ChoiceBTipsTxt.gameObject.SetActive(true);
+        }
 
-        // Mirrors the state marks that the branches above just set; when the plot has no
-        // plotChoice record, both marks keep whatever state they had last time.
+        // Mirrors the state marks that the branches above just set.
         IsChoiceA.SetActive(ChoiceAState.gameObject.activeSelf);
         IsChoiceB.SetActive(ChoiceBState.gameObject.activeSelf);
 

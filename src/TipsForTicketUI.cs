@@ -47,6 +47,6 @@ public class TipsForTicketUI : MonoBehaviour
     {
         ClickSnd.Play();
         gameObject.SetActive(false);
-        adMgr.ShowRewardAdVideo();
+        adMgr.ShowAdVideoByType(VideoType.Ticket);
     }
 }

@@ -16,7 +16,8 @@ public enum VideoType
     UnlockReview,
     UnlockHD,
     UnlockSkip,
-    UnlockChapter
+    UnlockChapter,
+    Ticket
 }
 /// <summary>
 /// Dialog offering to unlock a feature by watching an ad of the type set through FillInfo.

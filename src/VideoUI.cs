@@ -62,12 +62,19 @@ public class VideoUI : MonoBehaviour
 
 
     /// <summary>
-    /// Pauses first so the video does not run behind the ad; OnUnlockSkipFailed resumes it.
+    /// Skips at once after the FreeSkip flag is set. Otherwise it pauses first so the video does
+    /// not run behind the unlock window and its ad; OnUnlockSkipFailed resumes it.
     /// </summary>
     void OnSkipBtn()
     {
+        if (PlayerPrefs.GetInt(Singleton<Global>.Instance.FreeSkip, 0) == 1)
+        {
+            if (_ChapterMain) { _ChapterMain.SkipEnd(); }
+            return;
+        }
         if (vp) { vp.Pause(); }
-        if (adMgr) { adMgr.ShowAdVideoByType(VideoType.UnlockSkip); }
+        if (_UnlockUI) { _UnlockUI.FillInfo(VideoType.UnlockSkip); }
+        if (UnlockWnd) { UnlockWnd.SetActive(true); }
     }
 
     /// <summary>

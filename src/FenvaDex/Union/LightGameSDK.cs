@@ -147,6 +147,7 @@ namespace FenvaDex.Union
         {
             AndroidJavaObject androidJavaObject = Instance.CallStatic<AndroidJavaObject>("checkSupScreenReocrd", GetActivity());
             LGScreenRecordResult lgResult = new LGScreenRecordResult();
+            lgResult.ParseAndroidObj(androidJavaObject);
             return lgResult;
         }
 
