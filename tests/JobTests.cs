@@ -338,6 +338,7 @@ public class JobTests : GameTest
         Assert.False(Shown("AdMgr/RecBtn"));
         Tap("StopBtn");
         Wait(0.5f);
+        Assert.Single(Directory.GetFiles(Dir, "lg_screen_record_*.mp4"));
         Assert.True(Shown("AdMgr/RecBtn"));
         Assert.Equal(1, Record.Point);
     }
