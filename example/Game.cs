@@ -7,6 +7,7 @@ using Stubs;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.Video;
 
 public static class Game
 {
@@ -80,6 +81,11 @@ public static class Game
         if (t.GetComponent<Button>() != null)
         {
             sb.Append(" (button)");
+        }
+        VideoPlayer video = t.GetComponent<VideoPlayer>();
+        if (video != null && video.isPlaying)
+        {
+            sb.Append(" playing ").Append(video.source == VideoSource.Url ? video.url : video.clip.name);
         }
         sb.AppendLine();
         for (int i = 0; i < t.childCount; i++)

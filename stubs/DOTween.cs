@@ -10,7 +10,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear,
         InQuad,
         OutQuad,
         OutBack,
@@ -103,8 +102,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear:
-                    return k;
                 case Ease.InQuad:
                     return k * k;
                 case Ease.OutBack:

@@ -25,12 +25,6 @@ public class JSONObject
     double number;
     bool boolean;
 
-    // An empty object.
-    public JSONObject()
-        : this(Type.OBJECT)
-    {
-    }
-
     // An empty value of the given type (OBJECT and ARRAY start empty).
     public JSONObject(Type type)
     {
@@ -76,11 +70,6 @@ public class JSONObject
     public bool IsNumber
     {
         get { return type == Type.NUMBER; }
-    }
-
-    public bool IsObject
-    {
-        get { return type == Type.OBJECT; }
     }
 
     public bool IsArray
@@ -135,36 +124,6 @@ public class JSONObject
         {
             list[i] = value;
         }
-    }
-
-    public void SetField(string key, int value)
-    {
-        SetField(key, Number(value));
-    }
-
-    public void SetField(string key, string value)
-    {
-        SetField(key, Text(value));
-    }
-
-    // Appends an item to an array.
-    public void Add(JSONObject value)
-    {
-        if (type != Type.ARRAY)
-        {
-            throw new InvalidOperationException("Add on a JSON " + type);
-        }
-        list.Add(ReferenceEquals(value, null) ? new JSONObject(Type.NULL) : value);
-    }
-
-    public void Add(int value)
-    {
-        Add(Number(value));
-    }
-
-    public void Add(string value)
-    {
-        Add(Text(value));
     }
 
     // A string value as its raw text; anything else as compact JSON.

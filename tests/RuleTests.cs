@@ -50,6 +50,24 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void Background_pauses_the_video_and_the_return_prepares_it_again()
+    {
+        Login();
+        Tap("ChapterMain/ContinueBtn");
+        Wait(2);
+        UnityEngine.Video.VideoPlayer video = Find<ChapterMain>().vp;
+        Host.Pause(true);
+        Wait(5);
+        Assert.False(video.isPlaying);
+        Assert.True(Shown("VideoUI"));
+        Host.Pause(false);
+        Wait(2.5f);
+        Assert.True(video.isPlaying);
+        Wait(1);
+        Assert.True(Shown("QuestionUI"));
+    }
+
+    [Fact]
     public void Tickets_at_the_daily_cap_show_the_tips_dialog_instead_of_the_offer()
     {
         Login(r => r.AdvPrice = 5);

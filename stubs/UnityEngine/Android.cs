@@ -66,17 +66,12 @@ namespace UnityEngine
         // A field or a property.
         public T Get<T>(string fieldName)
         {
-            return Result<T>(Member(fieldName, false, false, null));
-        }
-
-        public void Set<T>(string fieldName, T val)
-        {
-            Member(fieldName, false, true, Unwrap(new object[] { val })[0]);
+            return Result<T>(Member(fieldName, false));
         }
 
         public T GetStatic<T>(string fieldName)
         {
-            return Result<T>(Member(fieldName, true, false, null));
+            return Result<T>(Member(fieldName, true));
         }
 
         internal static Type FindClass(string className)
@@ -113,7 +108,7 @@ namespace UnityEngine
             return Run(Pick(named.ToArray(), values, type, methodName), isStatic ? null : Instance, values);
         }
 
-        object Member(string name, bool isStatic, bool set, object value)
+        object Member(string name, bool isStatic)
         {
             BindingFlags flags = AnyAccess | BindingFlags.DeclaredOnly | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
             object target = isStatic ? null : Instance;
@@ -122,22 +117,12 @@ namespace UnityEngine
                 FieldInfo f = t.GetField(name, flags);
                 if (f != null)
                 {
-                    if (!set)
-                    {
-                        return f.GetValue(target);
-                    }
-                    f.SetValue(target, Convert(value, f.FieldType));
-                    return null;
+                    return f.GetValue(target);
                 }
                 PropertyInfo p = t.GetProperty(name, flags);
                 if (p != null)
                 {
-                    if (!set)
-                    {
-                        return p.GetValue(target);
-                    }
-                    p.SetValue(target, Convert(value, p.PropertyType));
-                    return null;
+                    return p.GetValue(target);
                 }
             }
             throw new MissingFieldException(type.FullName, name);

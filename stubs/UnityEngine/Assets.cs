@@ -259,13 +259,11 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect { get; private set; }
-        public Texture2D texture { get; private set; }
 
         // Named after its texture.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
             Sprite sprite = new Sprite();
-            sprite.texture = texture;
             sprite.rect = rect;
             sprite.name = texture.name;
             return sprite;
@@ -286,11 +284,6 @@ namespace UnityEngine
         [NonSerialized] bool playing;
 
         public AudioClip clip { get; set; }
-
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
 
         public void Play()
         {
@@ -471,6 +464,5 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; } = Host.FrameTime;
     }
 }

@@ -67,11 +67,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null);
-        }
-
         // Deep copy of the hierarchy; references inside it point at the copies; UnityEvents start empty.
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
@@ -80,14 +75,6 @@ namespace UnityEngine
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
             GameObject source = original as GameObject;
-            if (source == null && original is Component)
-            {
-                source = ((Component)(Object)original).gameObject;
-            }
-            if (source == null)
-            {
-                throw new NotSupportedException("Only GameObjects and Components are instantiated here.");
-            }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             Host.RunQuietly(() =>
             {
@@ -117,10 +104,6 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
-            if (go == null && target is Component)
-            {
-                go = ((Component)target).gameObject;
-            }
             if (go != null)
             {
                 go.keepOnLoad = true;
@@ -137,17 +120,6 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
-            if (typeof(GameObject).IsAssignableFrom(type))
-            {
-                foreach (GameObject go in Host.objects)
-                {
-                    if (go.Alive && go.activeInHierarchy)
-                    {
-                        found.Add(go);
-                    }
-                }
-                return found.ToArray();
-            }
             foreach (Component c in Host.components)
             {
                 if (c.Alive && type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy)
@@ -341,11 +313,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return gameObjectValue.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObjectValue.GetComponent(type);
         }
     }
 
@@ -572,7 +539,6 @@ namespace UnityEngine
             scenes.Clear();
             pendingScene = null;
             Time.time = 0f;
-            Time.deltaTime = FrameTime;
             Directory.CreateDirectory(persistentDataPath);
             Application.persistentDataPath = persistentDataPath;
             PlayerPrefs.Load();
@@ -623,7 +589,6 @@ namespace UnityEngine
         {
             frameCount++;
             Time.time = (float)(frameCount * (double)FrameTime);
-            Time.deltaTime = FrameTime;
 
             bool pending = true;
             while (pending)
@@ -692,6 +657,7 @@ namespace UnityEngine
             }
         }
 
+        // The app goes to the background (true) or comes back (false).
         public static void Pause(bool paused)
         {
             foreach (Component c in components.ToArray())
@@ -852,18 +818,6 @@ namespace UnityEngine
                 return;
             }
             GameObject go = o as GameObject;
-            if (go == null)
-            {
-                Component c = o as Component;
-                if ((object)c == null)
-                {
-                    o.destroyed = true;
-                    return;
-                }
-                Retire(new List<Component> { c });
-                c.gameObject.components.RemoveAll(x => x.destroyed);
-                return;
-            }
             List<GameObject> tree = Subtree(go);
             List<Component> all = new List<Component>();
             foreach (GameObject g in tree)
@@ -1012,10 +966,6 @@ namespace UnityEngine
             if (c.wait is WaitForSeconds)
             {
                 return Time.time + Epsilon >= c.resumeAt;
-            }
-            if (c.wait is Coroutine)
-            {
-                return ((Coroutine)c.wait).finished;
             }
             if (c.wait is CustomYieldInstruction)
             {

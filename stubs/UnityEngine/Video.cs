@@ -85,11 +85,6 @@ namespace UnityEngine.Video
             get { return playing; }
         }
 
-        public bool isPrepared
-        {
-            get { return prepared; }
-        }
-
         // No sound is made, so there is nothing to route.
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source)
         {

@@ -190,8 +190,7 @@ namespace FenvaDex.Union
 
         public enum OrientationType
         {
-            VERTICAL = 1,
-            HORIZONTAL = 2
+            VERTICAL = 1
         }
 
         internal string CodeID { get; private set; }

@@ -11,7 +11,6 @@ namespace FenvaDex.Union
     {
         public enum Type
         {
-            IMAGE = 0,
             VIDEO = 1
         }
 
