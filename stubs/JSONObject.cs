@@ -1,4 +1,4 @@
-// Stand-in for the JSONObject library: parses, reads, builds and prints JSON as the scripts and the server stand-in use it.
+// Stand-in for the JSONObject library: parses, reads and prints JSON as the scripts and the server stand-in use it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
