@@ -219,7 +219,7 @@ public class RuleTests : GameTest
             Random.InitState(seed);
             Tap("RecButton");
             Wait(0.2f);
-            string file = Directory.GetFiles(Dir, "share_*.mp4").Single(f => f.EndsWith("share_1.mp4") ? new FileInfo(f).Length == 0 : true);
+            string file = Directory.GetFiles(Dir, "share_*.mp4").Single(f => new FileInfo(f).Length == 0);
             picked.Add(Path.GetFileName(file));
         }
         Assert.Equal(new[] { "share_1.mp4", "share_2.mp4", "share_3.mp4" }, picked.OrderBy(n => n));
