@@ -1311,7 +1311,7 @@ public class ChapterMain : MonoBehaviour
     }
 
     /// <summary>
-    /// The same unlock request is sent even when the replay ad fails, so the player goes on
+    /// The replay request is sent even when the replay ad fails, so the player replays
     /// regardless.
     /// </summary>
     public void OnUnlockReplayFailed()
@@ -1320,7 +1320,7 @@ public class ChapterMain : MonoBehaviour
         {
             UnlockWnd.SetActive(false);
         }
-        StartCoroutine(Singleton<MsgHandle>.Instance.SendUnlockChapterMsg(UnlockChapteAck));
+        StartCoroutine(Singleton<MsgHandle>.Instance.SendWatchAgainMsg(Singleton<Global>.Instance.ChapterIndex, WatchAgainAck));
     }
 
     public void OnUnlockReviewFailed()

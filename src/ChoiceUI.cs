@@ -139,7 +139,7 @@ public class ChoiceUI : MonoBehaviour {
         }
         if (plot > 0)
         {
-            StartCoroutine(
+            _ChapterMain.StartCoroutine(
                 Singleton<MsgHandle>.Instance.SendPlotOverMsg(
                     plot,
                     _ChapterMain.OnPlotOverAck

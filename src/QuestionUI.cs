@@ -364,7 +364,7 @@ public class QuestionUI : MonoBehaviour {
         // Only answer A reports plot completion, and only for positive plot ids.
         if (Global.Instance.PlotID > 0)
         {
-            StartCoroutine(MsgHandle.Instance.SendPlotOverMsg(Global.Instance.PlotID, OnPlotOverAck));
+            _ChapterMain.StartCoroutine(MsgHandle.Instance.SendPlotOverMsg(Global.Instance.PlotID, OnPlotOverAck));
         }
 
         // The screen is deactivated before ShowNext, so the next OnEnable rebuilds its state from

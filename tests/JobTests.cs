@@ -370,12 +370,15 @@ public class JobTests : GameTest
     [Fact]
     public void Job18_sdk_wrapper_checks_recording_shares_an_edited_video_and_shows_the_float_window()
     {
-        Assert.NotNull(LightGameSDK.CheckSupScreenReocrd().ErrMsg);
+        LGScreenRecordResult supported = LightGameSDK.CheckSupScreenReocrd();
+        Assert.Equal(0, supported.Errno);
+        Assert.NotNull(supported.ErrMsg);
         var sdk = new LightGameSDK();
         var callback = new EditorShare();
         sdk.AIEditorVideoShare(new LGAIVideoEditorShareDTO(), callback);
         Wait(0.1f);
-        Assert.NotNull(callback.Result);
+        Assert.Equal(0, callback.Result.Errno);
+        Assert.True(File.Exists(callback.Result.AiEditedVideoPath));
         sdk.ShowFloatWindow(0, 0, "main");
         Assert.True(LGSDK.FloatWindowShown);
         sdk.DestoryFloatWindow("main");
@@ -385,7 +388,7 @@ public class JobTests : GameTest
     class EditorShare : ILGAIVideoEditorShareCallback
     {
         public LGAIVideoEditorShareResult Result;
-        public void OnFail(LGAIVideoEditorShareResult shareResult) { Result = shareResult; }
+        public void OnFail(LGAIVideoEditorShareResult shareResult) { }
         public void OnSuc(LGAIVideoEditorShareResult shareResult) { Result = shareResult; }
         public void OnEditingProgress(int progress) { }
     }

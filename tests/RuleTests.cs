@@ -152,7 +152,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void Return_replays_the_short_movie_of_the_question_and_next_reports_the_plot_without_the_offset()
+    public void Return_alone_is_offered_and_replays_the_short_movie_of_the_question()
     {
         Login();
         Tap("ChapterMain/ContinueBtn");
@@ -169,15 +169,17 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void Replaying_an_earlier_chapter_to_its_end_does_not_pass_the_current_one()
+    public void Replaying_an_earlier_chapter_keeps_its_plots_over_and_does_not_pass_the_current_one()
     {
         PlayerPrefs.SetInt("FreeReplay", 1);
         LoginAt(2, 0);
         Tap("Tab_1/Button");
         Tap("ChapterMain/AgainBtn");
         Wait(7);
+        Assert.True(Shown("PayAnswerBtn"));
         Tap("QuestionABtn");
         Wait(4);
+        Assert.Equal(1, Field(Global.Instance.PlayerData.GetField("plotChoice").GetField("1"), "over"));
         Tap("ChoiceUI/ContinueBtn");
         Wait(4);
         Assert.True(Shown("ChoiceUI/NextBtn"));
@@ -185,6 +187,30 @@ public class RuleTests : GameTest
         Tap("ChoiceUI/NextBtn");
         Wait(0.5f);
         Assert.Equal(1, Record.PlotChoice["103"]["over"]);
+        Assert.Equal(1, Field(Global.Instance.PlayerData.GetField("plotChoice").GetField("103"), "over"));
+        Wait(6);
+        Tap("Tab_1/Button");
+        Tap("ChapterMain/AgainBtn");
+        Wait(7);
+        Assert.True(Shown("QuestionUI/ChoiceAState"));
+        Assert.False(Shown("PayAnswerBtn"));
+    }
+
+    [Fact]
+    public void Again_with_no_ad_fill_replays_the_chapter_and_moves_nothing_on()
+    {
+        LGSDK.AdFill = false;
+        LoginAt(2, 1, point: 1);
+        Tap("Tab_1/Button");
+        Tap("ChapterMain/AgainBtn");
+        Tap("WatchBtn");
+        Wait(27);
+        Assert.False(Shown("UnlockUI"));
+        Assert.True(Shown("ChapterTitleUI"));
+        Assert.Equal(2, Record.Chapter);
+        Assert.Equal(1, Record.Point);
+        Wait(3);
+        Assert.Equal("movie_1", Find<ChapterMain>().vp.clip.name);
     }
 
     [Fact]
