@@ -214,6 +214,36 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void The_last_chapters_play_from_start_to_the_cut_scene_with_no_error_logged()
+    {
+        TextWriter stdout = System.Console.Out;
+        var log = new StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            LoginAt(23, 1, point: 2);
+            foreach (int chapter in new[] { 24, 25 })
+            {
+                Tap("ChapterMain/StartBtn");
+                Wait(5);
+                Assert.EndsWith("movie_app_sd/movie_" + chapter * 100 + ".mp4", Find<ChapterMain>().vp.url);
+                Assert.Equal("questionbg_" + chapter * 100, Sprite("VideoUI/EndImg"));
+                Tap("ChoiceUI/NextBtn");
+                Assert.True(Shown("ChapterCutSceneUI"));
+                Wait(6);
+                Assert.False(Shown("ChapterCutSceneUI"));
+                Assert.Equal(chapter, Record.Chapter);
+                Assert.Equal(1, Record.State);
+            }
+        }
+        finally
+        {
+            System.Console.SetOut(stdout);
+        }
+        Assert.DoesNotContain("ERROR", log.ToString());
+    }
+
+    [Fact]
     public void Recording_start_and_stop_are_guarded_and_an_sdk_failure_restores_the_buttons()
     {
         Login();
