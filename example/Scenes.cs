@@ -17,6 +17,27 @@ public static class Scenes
         { "LoveTestResult", "LoveResultUI" }, { "ReviveRoot", "ReviveUI" },
     };
 
+    // Fields (script.field) that sit inside a window, node or panel, read off the scripts:
+    // hiding that one must take them away.
+    static readonly Dictionary<string, string> Holder = new Dictionary<string, string>
+    {
+        { "LoginUI.BackBtn", "Makers" },
+        { "ChapterMain.TimeToRecoverTxt", "TimeToRecoverRoot" },
+        { "ChapterMain.RecButton", "RecStartWnd" }, { "ChapterMain.RecCloseButton", "RecWnd" },
+        { "ChapterMain.RecStartWnd", "RecWnd" }, { "ChapterMain.RecordingWnd", "RecWnd" },
+        { "ChapterMain.RecordingBar", "RecordingWnd" }, { "ChapterMain.DYShareSucBtn", "DYShareSucWnd" },
+        { "ChapterMain.VideoMask", "VideoUI" },
+        { "QuestionUI.ChoiceATipsTxt", "ChoiceATipsNode" }, { "QuestionUI.ChoiceBTipsTxt", "ChoiceBTipsNode" },
+        { "QuestionUI.QuestionBBtn", "AnswerBNode" }, { "QuestionUI.ChoiceBState", "AnswerBNode" },
+        { "QuestionUI.ChoiceBTipsNode", "AnswerBNode" }, { "QuestionUI.ChoiceBTxtImg", "AnswerBNode" },
+        { "ReviewUI.ChoiceABtn", "A1" }, { "ReviewUI.ChoiceAImg", "A1" }, { "ReviewUI.A1DescImg", "A1" },
+        { "ReviewUI.ChoiceBBtn", "A2" }, { "ReviewUI.ChoiceBImg", "A2" }, { "ReviewUI.A2DescImg", "A2" },
+        { "LoveTestUI.BackBtn", "LoveTestFristPage" }, { "LoveTestUI.StartBtn", "LoveTestFristPage" },
+        { "LoveTestUI.TestCountTxt", "LoveTestFristPage" }, { "LoveTestUI.unTestImg", "LoveTestFristPage" },
+        { "LoveTestUI.scoreGrp", "LoveTestFristPage" }, { "LoveTestUI.LoveTestScore", "scoreGrp" },
+        { "LoveTestUI.LoveTestScoreBG", "scoreGrp" },
+    };
+
     // Windows that the scene file saves hidden; the scripts show them.
     static readonly HashSet<string> StartHidden = new HashSet<string>
     {
@@ -106,7 +127,8 @@ public static class Scenes
     /// <summary>
     /// A GameObject field that names a panel or a window made before points at it; a field of a
     /// game script, VideoPlayer or Canvas type at that component in the scene; any other field at
-    /// a new child named like the field.
+    /// a new child named like the field, of the script's object or of the window, node or panel
+    /// that Holder names for it.
     /// </summary>
     static void Wire(MonoBehaviour script, Dictionary<string, GameObject> named)
     {
@@ -116,14 +138,7 @@ public static class Scenes
             string name = PanelAlias.ContainsKey(field.Name) ? PanelAlias[field.Name] : field.Name;
             if (type == typeof(GameObject))
             {
-                if (!named.TryGetValue(name, out GameObject go))
-                {
-                    go = Ui(name, script.transform);
-                    go.AddComponent<Image>();
-                    named[name] = go;
-                    go.SetActive(!StartHidden.Contains(name));
-                }
-                field.SetValue(script, go);
+                field.SetValue(script, Node(script, name, named));
             }
             else if (type.Assembly == typeof(Global).Assembly || type == typeof(VideoPlayer) || type == typeof(Canvas))
             {
@@ -137,7 +152,7 @@ public static class Scenes
             }
             else if (typeof(Component).IsAssignableFrom(type))
             {
-                GameObject child = Ui(field.Name, script.transform);
+                GameObject child = Ui(field.Name, Parent(script, field.Name, named));
                 if (type == typeof(Button))
                 {
                     child.AddComponent<Image>();
@@ -150,5 +165,27 @@ public static class Scenes
                 field.SetValue(script, component);
             }
         }
+    }
+
+    /// <summary>
+    /// The panel or window of that name, else a new one inside its holder; a holder that the
+    /// script declares after the field is made here first.
+    /// </summary>
+    static GameObject Node(MonoBehaviour script, string name, Dictionary<string, GameObject> named)
+    {
+        if (!named.TryGetValue(name, out GameObject go))
+        {
+            go = Ui(name, Parent(script, name, named));
+            go.AddComponent<Image>();
+            named[name] = go;
+            go.SetActive(!StartHidden.Contains(name));
+        }
+        return go;
+    }
+
+    static Transform Parent(MonoBehaviour script, string field, Dictionary<string, GameObject> named)
+    {
+        return Holder.TryGetValue(script.GetType().Name + "." + field, out string holder)
+            ? Node(script, holder, named).transform : script.transform;
     }
 }

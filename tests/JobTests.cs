@@ -144,7 +144,7 @@ public class JobTests : GameTest
         WatchAd();
         Assert.True(Shown("QuestionUI/ChoiceAState"));
         Assert.Equal("lovetest_bg_33", Sprite("QuestionUI/ChoiceAState"));
-        Assert.Equal("lovetest_bg_32", Sprite("QuestionUI/ChoiceBState"));
+        Assert.Equal("lovetest_bg_32", Sprite("QuestionUI/AnswerBNode/ChoiceBState"));
         Assert.False(Shown("PayAnswerBtn"));
         Tap("QuestionABtn");
         Wait(0.5f);
@@ -229,7 +229,7 @@ public class JobTests : GameTest
         Assert.True(Shown("ReviewUI"));
         Assert.Equal("1/2", Text("ChapterIndx"));
         Assert.False(Shown("ReviewUI/LeftBtn"));
-        Tap("ReviewUI/ChoiceABtn");
+        Tap("ReviewUI/A1/ChoiceABtn");
         Wait(0.5f);
         Assert.True(Global.Instance.IsReviewVideo);
         Assert.Equal(101, Global.Instance.PlotID);
@@ -251,7 +251,7 @@ public class JobTests : GameTest
         WatchAd();
         Assert.Equal("3", Text("TestCountTxt"));
         Assert.True(Shown("unTestImg"));
-        Tap("LoveTestUI/StartBtn");
+        Tap("LoveTestUI/LoveTestFristPage/StartBtn");
         for (int i = 1; i <= 5; i++)
         {
             Assert.Equal("第" + i + "题", Text("Title1Txt"));

@@ -104,7 +104,7 @@ public class RuleTests : GameTest
         PlayerPrefs.SetInt("FreeTest", 1);
         Login();
         Tap("LoveTestBtn");
-        Tap("LoveTestUI/StartBtn");
+        Tap("LoveTestUI/LoveTestFristPage/StartBtn");
     }
 
     [Fact]
@@ -273,6 +273,7 @@ public class RuleTests : GameTest
             }
             File.WriteAllText(Path.Combine(Dir, "share_1.mp4"), "older bytes");
             Random.InitState(seed);
+            Tap("RecBtn");
             Tap("RecButton");
             Wait(0.2f);
             string file = Directory.GetFiles(Dir, "share_*.mp4").Single(f => new FileInfo(f).Length == 0);
