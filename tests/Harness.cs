@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Video;
 using Xunit;
 
 // The engine is static: tests run one at a time.
@@ -83,6 +84,12 @@ public abstract class GameTest : IDisposable
     protected static void WatchAd()
     {
         Wait(6);
+    }
+
+    /// <summary>The chapter video's player.</summary>
+    protected static VideoPlayer Video
+    {
+        get { return Find<ChapterMain>().vp; }
     }
 
     protected static JSONObject Propose

@@ -5,17 +5,11 @@ using com.ss.union.game.sdk;
 using FenvaDex.Union;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Video;
 using Xunit;
 
 /// <summary>One short test a job (DESIGN §8), played through the example's scenes.</summary>
 public class JobTests : GameTest
 {
-    static VideoPlayer Video
-    {
-        get { return Find<ChapterMain>().vp; }
-    }
-
     [Fact]
     public void Job01_login_enters_under_the_sdk_id_and_opens_the_chapter_screen()
     {

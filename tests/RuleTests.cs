@@ -28,7 +28,7 @@ public class RuleTests : GameTest
         Assert.False(Shown("AdMask"));
         Assert.Equal(2, Record.Chapter);
         Wait(1);
-        Assert.EndsWith("movie_200.mp4", Find<ChapterMain>().vp.url);
+        Assert.EndsWith("movie_200.mp4", Video.url);
     }
 
     [Fact]
@@ -55,14 +55,13 @@ public class RuleTests : GameTest
         Login();
         Tap("ChapterMain/ContinueBtn");
         Wait(2);
-        UnityEngine.Video.VideoPlayer video = Find<ChapterMain>().vp;
         Host.Pause(true);
         Wait(5);
-        Assert.False(video.isPlaying);
+        Assert.False(Video.isPlaying);
         Assert.True(Shown("VideoUI"));
         Host.Pause(false);
         Wait(2.5f);
-        Assert.True(video.isPlaying);
+        Assert.True(Video.isPlaying);
         Wait(1);
         Assert.True(Shown("QuestionUI"));
     }
@@ -163,7 +162,7 @@ public class RuleTests : GameTest
         Assert.False(Shown("ChoiceUI/NextBtn") || Shown("ChoiceUI/ContinueBtn"));
         Tap("ChoiceUI/ReturnBtn");
         Assert.Equal(9900, Global.Instance.PlotID);
-        Assert.EndsWith("movie_app_sd/short_9900.mp4", Find<ChapterMain>().vp.url);
+        Assert.EndsWith("movie_app_sd/short_9900.mp4", Video.url);
         Wait(4);
         Assert.True(Shown("QuestionUI"));
     }
@@ -210,7 +209,7 @@ public class RuleTests : GameTest
         Assert.Equal(2, Record.Chapter);
         Assert.Equal(1, Record.Point);
         Wait(3);
-        Assert.Equal("movie_1", Find<ChapterMain>().vp.clip.name);
+        Assert.Equal("movie_1", Video.clip.name);
     }
 
     [Fact]
@@ -226,7 +225,7 @@ public class RuleTests : GameTest
             {
                 Tap("ChapterMain/StartBtn");
                 Wait(5);
-                Assert.EndsWith("movie_app_sd/movie_" + chapter * 100 + ".mp4", Find<ChapterMain>().vp.url);
+                Assert.EndsWith("movie_app_sd/movie_" + chapter * 100 + ".mp4", Video.url);
                 Assert.Equal("questionbg_" + chapter * 100, Sprite("VideoUI/EndImg"));
                 Tap("ChoiceUI/NextBtn");
                 Assert.True(Shown("ChapterCutSceneUI"));
