@@ -543,6 +543,10 @@ public class AdMgr:MonoBehaviour
     class LGRewardAdInteractionCallback : ILGRewardAdInteractionCallback
     {
         private AdMgr adMgr;
+        /// <summary>
+        /// Set by OnRewardVerify; an ad closed early or not verified leaves it false.
+        /// </summary>
+        private bool rewardVerified;
         public LGRewardAdInteractionCallback(AdMgr admgr)
         {
             adMgr = admgr;
@@ -569,14 +573,22 @@ public class AdMgr:MonoBehaviour
         /// </summary>
         public void OnAdClose()
         {
-            // The unlock is granted here on close for every videoType below. OnRewardVerify only
-            // logs and decides nothing.
+            // The unlock is granted here on close for every videoType below, once OnRewardVerify
+            // has verified the reward.
             Debug.Log("rewardVideoAd close");
            
             if (adMgr)
             {
                 // 广告播放完ennd
-                if (adMgr.videoType == VideoType.TiShi)
+                if (!rewardVerified)
+                {
+                    // Nothing is granted; a revive that is not earned ends the run as a failed ad does.
+                    if (adMgr.videoType == VideoType.Revivie)
+                    {
+                        adMgr._LoveQuestion.OnAdVideoFailed();
+                    }
+                }
+                else if (adMgr.videoType == VideoType.TiShi)
                 {
                     adMgr._QuestionUI.OnAdVideoClose();
                 }
@@ -647,8 +659,9 @@ public class AdMgr:MonoBehaviour
         /// </summary>
         public void OnRewardVerify(bool rewardVerify, int rewardAmount, string rewardName)
         {
-            // The verify result, amount and name are only logged and never checked.
+            // Only the verify result decides the grant on close; the amount and name are logged.
             Debug.Log("verify:" + rewardVerify + " amount:" + rewardAmount + " name:" + rewardName);
+            rewardVerified = rewardVerify;
         }
     }
 

@@ -813,6 +813,10 @@ public class ChapterMain : MonoBehaviour
                     StartCoroutine(DownLoadFile(moviename));
                 }
             }
+            else
+            {
+                StartCoroutine(DownLoadFile(moviename));
+            }
         }
         else
         {

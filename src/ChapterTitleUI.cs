@@ -42,8 +42,12 @@ public class ChapterTitleUI : MonoBehaviour {
 
     void OnEnable()
     {
-        // Unparents any title left from an earlier enable so a second title is not stacked under
-        // TitleRoot.
+        // Destroys and unparents any title left from an earlier enable so a second title is not
+        // stacked under TitleRoot.
+        for (int i = 0; i < TitleRoot.childCount; ++i)
+        {
+            Destroy(TitleRoot.GetChild(i).gameObject);
+        }
         TitleRoot.DetachChildren();
 
         // The title prefab is picked by chapter index, e.g. chapter 3 loads "Prefabs/ui/zz_3"; a

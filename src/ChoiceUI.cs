@@ -56,8 +56,9 @@ public class ChoiceUI : MonoBehaviour {
                 ChapterIndex = 1;
             }
             // The chapter pass is only sent when this chapter equals the player's
-            // "propose.chapter", so replaying an earlier chapter reports nothing.
-            if (ChapterIndex == int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("chapter").ToString()))
+            // "propose.chapter", so replaying an earlier chapter reports nothing; its reply goes
+            // to ChapterMain, so without one nothing is sent.
+            if (ChapterIndex == int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("chapter").ToString()) && _ChapterMain)
             {
                 StartCoroutine(Singleton<MsgHandle>.Instance.SendPassChapterMsg(_ChapterMain.PassChapterAck));
             }
@@ -132,12 +133,12 @@ public class ChoiceUI : MonoBehaviour {
         ClickSnd.Play();
         int plot = Singleton<Global>.Instance.PlotID;
         // IDs of 9900 and above are reported with the offset removed, e.g. 9905 becomes 5; a
-        // result of 0 or less is not sent.
+        // result of 0 or less, or a panel without ChapterMain to run the reply, sends nothing.
         if (plot >= 9900)
         {
             plot -= 9900;
         }
-        if (plot > 0)
+        if (plot > 0 && _ChapterMain)
         {
             _ChapterMain.StartCoroutine(
                 Singleton<MsgHandle>.Instance.SendPlotOverMsg(

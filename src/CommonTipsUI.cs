@@ -24,12 +24,13 @@ public class CommonTipsUI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Shows the text and hides the panel 2 s later; the panel must already be active, since Unity
-    /// cannot start a coroutine on an inactive object.
+    /// Shows the text and hides the panel 2 s later, counted from the latest tip; the panel must
+    /// already be active, since Unity cannot start a coroutine on an inactive object.
     /// </summary>
     public void ShowTips(string strTips)
     {
         TipsTxt.text = strTips;
+        StopAllCoroutines();
         StartCoroutine(DelayHide());
     }
 

@@ -34,8 +34,8 @@ class FlyEffect
             // Each heart gets its own random offset radius in the 50–80 range, so the hearts
             // spread before flying.
             float Raduis = MinRaduis + Random.Range(0f, 1f) * (MaxRaduis - MinRaduis);
-            float xOff = Mathf.Cos(Angle) * Raduis;
-            float yOff = Mathf.Sin(Angle) * Raduis;
+            float xOff = Mathf.Cos(Angle * Mathf.Deg2Rad) * Raduis;
+            float yOff = Mathf.Sin(Angle * Mathf.Deg2Rad) * Raduis;
             FlyTrack FT = new FlyTrack();
             Vector3 StartOff = new Vector3(xOff, yOff, 0);
             FT.fly(Parent, StartPoint, TargetPoint, StartOff, AS);

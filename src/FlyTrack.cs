@@ -97,8 +97,9 @@ class FlyTrack
         AS.clip = clip;
         AS.Play();
         IsStateTwo = false;
-        // Hidden, not destroyed, so the instance stays under Parent after landing.
+        // Hidden and destroyed, so no instance stays under Parent after landing.
         FlyObj.SetActive(false);
+        MonoBehaviour.Destroy(FlyObj);
     }
    
 

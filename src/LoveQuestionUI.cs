@@ -423,6 +423,8 @@ public class LoveQuestionUI : MonoBehaviour
     {
         JSONObject JO = Singleton<ConfigTable>.Instance.LoveQuestionDataTable;
         List<JSONObject> RandomList = new List<JSONObject>();
+        // Questions left from a run that was left early are dropped, so each run is fresh.
+        QuestionList.Clear();
         int i;
         for (i = 0; i < JO.list.Count; i++)
         {

@@ -283,8 +283,8 @@ public class QuestionUI : MonoBehaviour {
         WenHaoTween2.SetEase(Ease.OutBack);
 
         ChatperTitle.color = new Color(1, 1, 1, 0);
-        // Color channels are clamped, so an alpha of 255 ends fully opaque like 1.
-        Tween ChatperTitleTween = ChatperTitle.DOColor(new Color(1, 1, 1, 255), 0.6f);
+        // Color channels run 0 to 1 and are not clamped, so the fade ends at an alpha of 1.
+        Tween ChatperTitleTween = ChatperTitle.DOColor(new Color(1, 1, 1, 1), 0.6f);
         ChatperTitleTween.SetEase(Ease.OutBounce);
         ChatperTitleTween.SetDelay(0.5f);
 
@@ -359,7 +359,8 @@ public class QuestionUI : MonoBehaviour {
         AS.Play();
         // The pick is sent as index 0 here and 1 for B, matching the "0"/"1" keys read in
         // OnEnable.
-        StartCoroutine(MsgHandle.Instance.SendPlotChooseMsg(Global.Instance.PlotID, 0));
+        // Run on ChapterMain, which stays active when this screen hides below.
+        _ChapterMain.StartCoroutine(MsgHandle.Instance.SendPlotChooseMsg(Global.Instance.PlotID, 0));
 
         // Only answer A reports plot completion, and only for positive plot ids.
         if (Global.Instance.PlotID > 0)
@@ -405,7 +406,7 @@ public class QuestionUI : MonoBehaviour {
         AS.clip = clip;
         AS.Play();
 
-        StartCoroutine(MsgHandle.Instance.SendPlotChooseMsg(Global.Instance.PlotID, 1));
+        _ChapterMain.StartCoroutine(MsgHandle.Instance.SendPlotChooseMsg(Global.Instance.PlotID, 1));
 
         this.gameObject.SetActive(false);
         ShowNext(false);

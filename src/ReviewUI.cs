@@ -92,11 +92,17 @@ public class ReviewUI : MonoBehaviour
 
     /// <summary>
     /// Redraws the entry at CurIndex and stores its plot ids for the replay buttons. With an empty
-    /// list it returns early, leaving question_plot and answer_plot unset.
+    /// list it hides both answers, clears question_plot and returns early.
     /// </summary>
     void RefreshUI()
     {
-        if (CurIndex >= reviewChapters.Count) { return; }
+        if (CurIndex >= reviewChapters.Count)
+        {
+            question_plot = null;
+            A1.SetActive(false);
+            A2.SetActive(false);
+            return;
+        }
         JSONObject rechapJson = reviewChapters[CurIndex];
         if(null == rechapJson){ return; }
         
@@ -221,6 +227,7 @@ public class ReviewUI : MonoBehaviour
     /// </summary>
     void OnChapterBtn()
     {
+        if (null == question_plot) { return; }
         JSONObject jsonplot = Singleton<ConfigTable>.Instance.PlotDataTable.GetField(question_plot.ToString());
         if (null != jsonplot && _ChapterMain)
         {

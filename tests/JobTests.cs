@@ -196,6 +196,12 @@ public class JobTests : GameTest
         LoginAt(2, 0);
         Tap("HDBtn");
         Assert.Equal("tip_bg_21", Sprite("UnlockUI/UnlockImg"));
+        LGSDK.AdWatchedToEnd = false;
+        Tap("WatchBtn");
+        WatchAd();
+        Assert.Equal(0, PlayerPrefs.GetInt("FreeHD"));
+        Assert.True(Shown("UnlockUI"));
+        LGSDK.AdWatchedToEnd = true;
         Tap("WatchBtn");
         WatchAd();
         Assert.Equal(1, PlayerPrefs.GetInt("CurHD"));

@@ -138,6 +138,29 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void Love_test_revive_ad_closed_early_ends_on_the_result()
+    {
+        StartLoveTest();
+        Wait(16);
+        LGSDK.AdWatchedToEnd = false;
+        Tap("ReviveUI/ConfirmBtn");
+        WatchAd();
+        Assert.False(Shown("LoveQuestionUI"));
+        Assert.True(Shown("LoveResultUI"));
+    }
+
+    [Fact]
+    public void Love_test_left_early_shuffles_every_question_anew_on_reopen()
+    {
+        StartLoveTest();
+        string first = Text("Title2Txt");
+        Tap("LoveQuestionUI/BackBtn");
+        Tap("LoveTestUI/LoveTestFristPage/StartBtn");
+        // A left-over list would hold this question last; the test seed's fresh shuffle puts it first.
+        Assert.Equal(first, Text("Title2Txt"));
+    }
+
+    [Fact]
     public void Love_test_reward_is_refused_past_the_daily_cap()
     {
         Login(r => r.AnswerPrice = 3);
@@ -165,6 +188,20 @@ public class RuleTests : GameTest
         Assert.EndsWith("movie_app_sd/short_9900.mp4", Video.url);
         Wait(4);
         Assert.True(Shown("QuestionUI"));
+    }
+
+    [Fact]
+    public void Next_on_a_choice_panel_without_chapter_main_still_opens_the_cut_scene()
+    {
+        Login();
+        ChoiceUI choice = Find<ChoiceUI>();
+        choice._ChapterMain = null;
+        Global.Instance.PlotID = 9903;
+        choice.gameObject.SetActive(true);
+        Wait(0.1f);
+        Tap("ChoiceUI/NextBtn");
+        Assert.False(Shown("ChoiceUI/NextBtn"));
+        Assert.True(Shown("ChapterCutSceneUI"));
     }
 
     [Fact]

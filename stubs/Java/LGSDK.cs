@@ -14,6 +14,9 @@ namespace com.ss.union.game.sdk
         /// <summary>The host's one setting: false makes every ad load fail. Back to true on a fresh start.</summary>
         public static bool AdFill = true;
 
+        /// <summary>For tests: false has the player close each reward ad early, unverified. Back to true on a fresh start.</summary>
+        public static bool AdWatchedToEnd = true;
+
         /// <summary>Whether the float window is up (create/destroy).</summary>
         public static bool FloatWindowShown { get; private set; }
 
@@ -41,6 +44,7 @@ namespace com.ss.union.game.sdk
         private static void Reset()
         {
             AdFill = true;
+            AdWatchedToEnd = true;
             FloatWindowShown = false;
             dataChangeListeners.Clear();
             config = null;
@@ -223,6 +227,11 @@ namespace com.ss.union.game.sdk
         public bool hasFill()
         {
             return LGSDK.AdFill;
+        }
+
+        public bool watchedToEnd()
+        {
+            return LGSDK.AdWatchedToEnd;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace FenvaDex.Union
             {
                 if (HasFill())
                 {
-                    callback.OnRewardVideoAdLoad(new LGRewardVideoAd(dto));
+                    callback.OnRewardVideoAdLoad(new LGRewardVideoAd(dto, javaAdManager));
                 }
                 else
                 {
@@ -68,18 +68,21 @@ namespace FenvaDex.Union
 
     /// <summary>
     /// A loaded reward ad. Shown once: OnAdShow at once, then after 3 s OnVideoComplete,
-    /// OnRewardVerify(true, the DTO's amount and name) and OnAdClose.
+    /// OnRewardVerify(true, the DTO's amount and name) and OnAdClose; or OnAdClose alone when the
+    /// host has the player close it early (the Java ad manager's watchedToEnd()).
     /// </summary>
     public class LGRewardVideoAd
     {
         private readonly LGRewardVideoAdDTO dto;
+        private readonly AndroidJavaObject javaAdManager;
         private ILGRewardAdInteractionCallback interactionCallback;
         private ILGAppDownloadCallback downloadCallback;
         private bool shown;
 
-        internal LGRewardVideoAd(LGRewardVideoAdDTO dto)
+        internal LGRewardVideoAd(LGRewardVideoAdDTO dto, AndroidJavaObject javaAdManager)
         {
             this.dto = dto;
+            this.javaAdManager = javaAdManager;
         }
 
         public void SetInteractionCallback(ILGRewardAdInteractionCallback callback)
@@ -109,8 +112,11 @@ namespace FenvaDex.Union
             callback.OnAdShow();
             UnityDispatcher.PostTask(() =>
             {
-                callback.OnVideoComplete();
-                callback.OnRewardVerify(true, dto.RewardAmount, dto.RewardName);
+                if (javaAdManager.Call<bool>("watchedToEnd"))
+                {
+                    callback.OnVideoComplete();
+                    callback.OnRewardVerify(true, dto.RewardAmount, dto.RewardName);
+                }
                 callback.OnAdClose();
             }, LGAdManager.PlaySeconds);
         }
