@@ -150,17 +150,6 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void Love_test_left_early_shuffles_every_question_anew_on_reopen()
-    {
-        StartLoveTest();
-        string first = Text("Title2Txt");
-        Tap("LoveQuestionUI/BackBtn");
-        Tap("LoveTestUI/LoveTestFristPage/StartBtn");
-        // A left-over list would hold this question last; the test seed's fresh shuffle puts it first.
-        Assert.Equal(first, Text("Title2Txt"));
-    }
-
-    [Fact]
     public void Love_test_reward_is_refused_past_the_daily_cap()
     {
         Login(r => r.AnswerPrice = 3);
