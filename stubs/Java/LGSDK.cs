@@ -11,7 +11,7 @@ namespace com.ss.union.game.sdk
 {
     public class LGSDK
     {
-        /// <summary>The host's one setting: false makes every ad load fail. Back to true on a fresh start.</summary>
+        /// <summary>The host's setting: false makes every ad load fail. Back to true on a fresh start.</summary>
         public static bool AdFill = true;
 
         /// <summary>For tests: false has the player close each reward ad early, unverified. Back to true on a fresh start.</summary>
