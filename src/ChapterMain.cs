@@ -197,7 +197,7 @@ public class ChapterMain : MonoBehaviour
         {
             TabPos = MaxLength;
         }
-        ChapterTabList.GetComponent<ScrollRect>().content.GetComponent<RectTransform>().localPosition = new Vector3((-TabPos), 0, 0);
+        ChapterTabList.content.localPosition = new Vector3((-TabPos), 0, 0);
 
         // Button state is set before the items are rebuilt. InitChapterTabItem then sets
         // ChapterIndex through onClickMapLevel and calls UpdateButtonState again with the fresh
@@ -218,7 +218,6 @@ public class ChapterMain : MonoBehaviour
         CountdownTime = RecoverDuration - ((int)(CurTime / 1000) - CountdownTime);
         LastRecoverTime = int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("lastRecover").ToString());
 
-        Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("chapter");
         // The guide shows only for a brand-new player, meaning chapter 1 with state 0.
         if (Chapter == 1 && State == 0)
         {
@@ -244,11 +243,10 @@ public class ChapterMain : MonoBehaviour
     /// </summary>
     private double GetTime()
     {
-        DateTime currentLocDatetime = System.TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+        DateTime EpochLocDate = System.TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         DateTime CurLocDate = System.TimeZone.CurrentTimeZone.ToLocalTime(DateTime.Now);
 
-        var DValue = (CurLocDate - currentLocDatetime).TotalMilliseconds;
-        return Math.Floor(DValue);
+        return Math.Floor((CurLocDate - EpochLocDate).TotalMilliseconds);
     }
 
     /// <summary>
@@ -569,7 +567,7 @@ public class ChapterMain : MonoBehaviour
                     if (ChapterId == Singleton<Global>.Instance.ChapterIndex)
                     {
                         _Bg.sprite = Singleton<Global>.Instance.LoadTexRes(selBtnPicName);
-                        _Current.gameObject.SetActive(true);
+                        _Current.SetActive(true);
                     }
                     else
                     {
@@ -688,7 +686,7 @@ public class ChapterMain : MonoBehaviour
                 Debug.Log("Point Count: " + PointCount);
                 if (PointCount > 0)
                 {
-                    StartCoroutine(Singleton<MsgHandle>.Instance.SendUnlockChapterMsg(UnlockChapteAck));
+                    StartCoroutine(Singleton<MsgHandle>.Instance.SendUnlockChapterMsg(UnlockChapterAck));
                 }
                 else
                 {
@@ -705,7 +703,7 @@ public class ChapterMain : MonoBehaviour
         else
         {
             // Chapter below 1 unlocks with no point or ad check.
-            StartCoroutine(Singleton<MsgHandle>.Instance.SendUnlockChapterMsg(UnlockChapteAck));
+            StartCoroutine(Singleton<MsgHandle>.Instance.SendUnlockChapterMsg(UnlockChapterAck));
         }
     }
 
@@ -1013,7 +1011,7 @@ public class ChapterMain : MonoBehaviour
         JSONObject isNew = Singleton<Global>.Instance.PlayerData.GetField("isNew");
         if (isNew && int.Parse(isNew.ToString()) == 1)
         {
-            FenvaDex.Union.LGLogManager.OnEventV3("gt_start_play", "{ lev:\"1\", ectype_id:" + Singleton<Global>.Instance.ChapterIndex.ToString() + "}");
+            LGLogManager.OnEventV3("gt_start_play", "{ lev:\"1\", ectype_id:" + Singleton<Global>.Instance.ChapterIndex.ToString() + "}");
         }
 
         // Play is called straight away. For URL sources, PrepareCompleted also calls Play and
@@ -1075,7 +1073,7 @@ public class ChapterMain : MonoBehaviour
         JSONObject isNew = Singleton<Global>.Instance.PlayerData.GetField("isNew");
         if (isNew && int.Parse(isNew.ToString()) == 1)
         {
-            FenvaDex.Union.LGLogManager.OnEventV3("gt_start_play", "{ lev:\"1\", ectype_id:" + Singleton<Global>.Instance.ChapterIndex.ToString() + "}");
+            LGLogManager.OnEventV3("gt_start_play", "{ lev:\"1\", ectype_id:" + Singleton<Global>.Instance.ChapterIndex.ToString() + "}");
         }
 
         vp.Play();
@@ -1158,7 +1156,7 @@ public class ChapterMain : MonoBehaviour
         JSONObject isNew = Singleton<Global>.Instance.PlayerData.GetField("isNew");
         if (isNew && int.Parse(isNew.ToString()) == 1)
         {
-            FenvaDex.Union.LGLogManager.OnEventV3("开始播放视频" + Singleton<Global>.Instance.ChapterIndex.ToString(), "开始播放视频");
+            LGLogManager.OnEventV3("开始播放视频" + Singleton<Global>.Instance.ChapterIndex.ToString(), "开始播放视频");
         }
 
         Debug.Log("play video:" + movieName);
@@ -1286,7 +1284,7 @@ public class ChapterMain : MonoBehaviour
 
     public void OnAdVideoCloseUnlockChapter()
     {
-        StartCoroutine(Singleton<MsgHandle>.Instance.SendUnlockChapterMsg(UnlockChapteAck));
+        StartCoroutine(Singleton<MsgHandle>.Instance.SendUnlockChapterMsg(UnlockChapterAck));
     }
 
 
@@ -1421,9 +1419,9 @@ public class ChapterMain : MonoBehaviour
         }
     }
 
-    void UnlockChapteAck(WWW msgData)
+    void UnlockChapterAck(WWW msgData)
     {
-        Debug.Log("UnlockChapteAck:" + msgData.text);
+        Debug.Log("UnlockChapterAck:" + msgData.text);
 
         JSONObject result = new JSONObject(msgData.text);
         // Any "error" field counts as failure, and then no local data is changed.
@@ -1456,7 +1454,7 @@ public class ChapterMain : MonoBehaviour
         }
         else
         {
-            FenvaDex.Union.LGLogManager.OnEventV3("gt_start_play", "{ lev:\"2\", ectype_id:" + Singleton<Global>.Instance.ChapterIndex.ToString() + "}");
+            LGLogManager.OnEventV3("gt_start_play", "{ lev:\"2\", ectype_id:" + Singleton<Global>.Instance.ChapterIndex.ToString() + "}");
 
             Singleton<Global>.Instance.PlayerData.SetField("propose", result.GetField("propose"));
             UpdateHeart();
