@@ -175,11 +175,11 @@ public class AdMgr:MonoBehaviour
 
     class LGFullScreenVideoAdCallback : ILGFullScreenVideoAdCallback
     {
-        private AdMgr example;
+        private AdMgr adMgr;
 
-        public LGFullScreenVideoAdCallback(AdMgr example)
+        public LGFullScreenVideoAdCallback(AdMgr adMgr)
         {
-            this.example = example;
+            this.adMgr = adMgr;
         }
 
         public void OnError(int code, string message)
@@ -192,24 +192,24 @@ public class AdMgr:MonoBehaviour
             Debug.Log("OnFullScreenAdLoad");
 
             //设置全屏视频 事件监听
-            ad.SetInteractionCallback(new LGFullScreenAdInteractionCallback(example));
+            ad.SetInteractionCallback(new LGFullScreenAdInteractionCallback(adMgr));
 
             //按钮交互类型的全屏，会自动下载apk
-            ad.SetDownloadCallback(new LGAppDownloadCallback(example));
+            ad.SetDownloadCallback(new LGAppDownloadCallback(adMgr));
             // Stored only after both listeners are attached, so a shown ad always reports close
             // and download events.
-            example.lgFullScreenVideoAd = ad;
-            Debug.Log("type:" + example.lgFullScreenVideoAd.GetInteractionType());
+            adMgr.lgFullScreenVideoAd = ad;
+            Debug.Log("type:" + adMgr.lgFullScreenVideoAd.GetInteractionType());
         }
     }
 
     class LGFullScreenAdInteractionCallback : ILGFullScreenVideoAdInteractionCallback
     {
-        private AdMgr example;
+        private AdMgr adMgr;
 
-        public LGFullScreenAdInteractionCallback(AdMgr example)
+        public LGFullScreenAdInteractionCallback(AdMgr adMgr)
         {
-            this.example = example;
+            this.adMgr = adMgr;
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ public class AdMgr:MonoBehaviour
             // lgFullScreenVideoAd. The guard refuses any load while the field is set.
             Debug.Log("fullScreenVideoAd close");
             // 广告播放完ennd
-            example.LoadFullScreenVideoAdV();
+            adMgr.LoadFullScreenVideoAdV();
         }
 
         /// <summary>
@@ -795,10 +795,10 @@ public class AdMgr:MonoBehaviour
 
     class DouYinShareCallback : ILGDouYinShareCallback
     {
-        private AdMgr recMgr;
-        public DouYinShareCallback(AdMgr recMgr)
+        private AdMgr adMgr;
+        public DouYinShareCallback(AdMgr adMgr)
         {
-            this.recMgr = recMgr;
+            this.adMgr = adMgr;
         }
 
 
@@ -815,7 +815,7 @@ public class AdMgr:MonoBehaviour
 
             // Reached for both manual shares and shares started after a recording, so both can
             // award points.
-            recMgr.OnDYShareSuc();
+            adMgr.OnDYShareSuc();
         }
 
 
@@ -836,10 +836,10 @@ public class AdMgr:MonoBehaviour
     /// </summary>
     class AIVideoEditorShareCallback : ILGAIVideoEditorShareCallback
     {
-        private AdMgr recMgr;
-        public AIVideoEditorShareCallback(AdMgr recMgr)
+        private AdMgr adMgr;
+        public AIVideoEditorShareCallback(AdMgr adMgr)
         {
-            this.recMgr = recMgr;
+            this.adMgr = adMgr;
 
         }
 
@@ -958,18 +958,18 @@ public class AdMgr:MonoBehaviour
     /// </summary>
     class ScreenRecordCallback : ILGScreenRecordCallback
     {
-        private AdMgr recMgr;
-        private LightGameSDK lGSDK;
-        public ScreenRecordCallback(AdMgr recMgr, LightGameSDK lGSDK)
+        private AdMgr adMgr;
+        private LightGameSDK lightGameSDK;
+        public ScreenRecordCallback(AdMgr adMgr, LightGameSDK lightGameSDK)
         {
-            this.recMgr = recMgr;
-            this.lGSDK = lGSDK;
+            this.adMgr = adMgr;
+            this.lightGameSDK = lightGameSDK;
         }
 
         public void OnFail(LGScreenRecordResult recordResult)
         {
             Debug.Log("example screen record OnFail : " + recordResult.Errno + ",errmsg:" + recordResult.ErrMsg);
-            recMgr.OnRecFailed();
+            adMgr.OnRecFailed();
         }
 
         /// <summary>
@@ -984,9 +984,9 @@ public class AdMgr:MonoBehaviour
             LGDouyinShareDTO shareVideoDTO = new LGDouyinShareDTO();
             shareVideoDTO.SetShareType(LGDouyinShareDTO.Type.VIDEO);
             shareVideoDTO.AddFilePath(recordResult.RecordFilePath);
-            shareVideoDTO.SetBackClass(recMgr.GetActivityClassPath(LightGameSDK.GetActivity()));
-            shareVideoDTO.SetDyMicroAPPInfo(recMgr.BuildDyMicroAPPInfo());
-            lGSDK.DouYinShare(shareVideoDTO, new DouYinShareCallback(recMgr));
+            shareVideoDTO.SetBackClass(adMgr.GetActivityClassPath(LightGameSDK.GetActivity()));
+            shareVideoDTO.SetDyMicroAPPInfo(adMgr.BuildDyMicroAPPInfo());
+            lightGameSDK.DouYinShare(shareVideoDTO, new DouYinShareCallback(adMgr));
         }
 
         public void OnEditingProgress(int progress)

@@ -58,10 +58,7 @@ public class Global : Singleton<Global> {
 
         Debug.Log("Init Light Game SDK");
         AddDataChangeCallback();
-        string appId = "YOUR_APP_ID";
-        string channel = "jrtt";
-        bool isDebug = true;
-        LightGameConfig config = new LightGameConfig.Builder().AppID(appId).AppName("propose").Channel(channel).Build();
+        LightGameConfig config = new LightGameConfig.Builder().AppID("YOUR_APP_ID").AppName("propose").Channel("jrtt").Build();
 
         LightGameSDK.Init(config);
         LightGameSDK.RequestPermissionIfNecessary();
@@ -79,10 +76,10 @@ public class Global : Singleton<Global> {
 
     private sealed class LGDataChangeCallback : ILGLogDataChangeCallback
     {
-        private Global example;
-        public LGDataChangeCallback(Global example)
+        private Global global;
+        public LGDataChangeCallback(Global global)
         {
-            this.example = example;
+            this.global = global;
         }
     
         public void onAbConfigChanged(string jsonStr, string s)
@@ -100,16 +97,16 @@ public class Global : Singleton<Global> {
             Debug.Log("OnIdChanged,oldDid:" + oldDid + ",:" + newDid + ",:" + oldIid + ",:" + newIid + ",:" + oldSsid + ",:" + newSsid);
             // When the SDK reports ids, its ssid replaces the token for this session only; it is
             // not written to PlayerPrefs.
-            example.token = newSsid;
-            example.macAddress = newSsid;
+            global.token = newSsid;
+            global.macAddress = newSsid;
             Debug.Log("token:" + newSsid);
         }
     
         public void OnIdLoaded(string did, string iid, string ssid)
         {
             Debug.Log("OnIdLoaded,did" + did + ",:" + iid + ":" + ssid);
-            example.token = ssid;
-            example.macAddress = ssid;
+            global.token = ssid;
+            global.macAddress = ssid;
             Debug.Log("token:" + ssid);
         }
     }
@@ -181,7 +178,7 @@ public class Global : Singleton<Global> {
     public Sprite LoadTexRes(string Path)
     {
         Sprite sprite = null;
-        if (UseAB == true)
+        if (UseAB)
         {
             if (ab)
             {
