@@ -37,7 +37,7 @@ public class ChapterCutSceneUI : MonoBehaviour {
         int currChapter = Int32.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("chapter").ToString());
         int maxChapter = Singleton<Global>.Instance.MaxChapter;
 
-        JSONObject ChapterDataTable = Singleton<ConfigTable>.Instance.ProgressDataTable;
+        JSONObject ProgressDataTable = Singleton<ConfigTable>.Instance.ProgressDataTable;
 
         //清除所有粒子
         for (int i = 0; i < ParticleRoot.transform.childCount; i++)
@@ -52,7 +52,7 @@ public class ChapterCutSceneUI : MonoBehaviour {
         //计算每个章节的显示位置
         for (int i = 0; i < maxChapter; i++)
         {
-            JSONObject data = ChapterDataTable.list[i];
+            JSONObject data = ProgressDataTable.list[i];
             string path;
 
             if (currChapter > i)
@@ -67,7 +67,7 @@ public class ChapterCutSceneUI : MonoBehaviour {
             }
 
             GameObject prefab = Resources.Load("Prefabs/ui/CutSceneChapter", typeof(GameObject)) as GameObject;
-            GameObject itemGo = (GameObject)Instantiate(prefab, ContentRoot.transform);
+            GameObject itemGo = Instantiate(prefab, ContentRoot.transform);
             itemGo.name = "Chapter" + i;
 
             Image img = itemGo.GetComponent<Image>();
@@ -86,15 +86,14 @@ public class ChapterCutSceneUI : MonoBehaviour {
 
         // The bar first shows the progress of the entry keyed one below the current chapter; the
         // entry keyed by the current chapter becomes the final value.
-        int nextChapter = currChapter - 1;
+        int prevChapter = currChapter - 1;
 
-        JSONObject nextProgress = ChapterDataTable.GetField(nextChapter.ToString());
-        if (nextProgress)
+        JSONObject prevProgress = ProgressDataTable.GetField(prevChapter.ToString());
+        if (prevProgress)
         {
-            //配置表的下一章
-            ProgressTxt.text = nextProgress.GetField("progress") + "%";
+            ProgressTxt.text = prevProgress.GetField("progress") + "%";
             // Progress is a percent, so 40 fills 0.4 of the bar.
-            ProgressImg.fillAmount = float.Parse(nextProgress.GetField("progress").ToString()) / 100;
+            ProgressImg.fillAmount = float.Parse(prevProgress.GetField("progress").ToString()) / 100;
         }
         else
         {
@@ -113,11 +112,11 @@ public class ChapterCutSceneUI : MonoBehaviour {
         Transform unlockTra = ContentRoot.transform.Find("Chapter" + currChapter);
         if (lockTra)
         {
-            MaleImg.transform.position = new Vector3(lockTra.position.x, lockTra.position.y, lockTra.position.z);
+            MaleImg.transform.position = lockTra.position;
         }
 
         //女主初始设置的位置
-        FemaleImg.transform.position = new Vector3(unlockTra.position.x, unlockTra.position.y, unlockTra.position.z);
+        FemaleImg.transform.position = unlockTra.position;
 
         //内容层的位置
         float posY = 0;
@@ -130,7 +129,7 @@ public class ChapterCutSceneUI : MonoBehaviour {
         Debug.Log("Conten y:" + (ContentRect.localPosition.y - posY));
         ContentRect.anchoredPosition = new Vector2(ContentRect.anchoredPosition.x,-posY);     // 原点是canvas的原点 往下是-
 
-        JSONObject currProgress = ChapterDataTable.GetField((nextChapter + 1).ToString());
+        JSONObject currProgress = ProgressDataTable.GetField((prevChapter + 1).ToString());
         if (currProgress)
         {
             NextPB = currProgress.GetField("progress").ToString();      //女主下最后的进度
@@ -139,7 +138,7 @@ public class ChapterCutSceneUI : MonoBehaviour {
         AS.clip = Resources.Load("sound/effect/walk", typeof(AudioClip)) as AudioClip;
         AS.Play();
         // The partner's move and the particles wait until the player's 1.1s walk completes.
-        MaleImg.transform.DOMove(new Vector3(FemaleImg.transform.position.x, FemaleImg.transform.position.y, FemaleImg.transform.position.z), 1.1f).onComplete = OnCompleteT1;
+        MaleImg.transform.DOMove(FemaleImg.transform.position, 1.1f).onComplete = OnCompleteT1;
     }
 
     /// <summary>
@@ -161,10 +160,10 @@ public class ChapterCutSceneUI : MonoBehaviour {
             StartCoroutine(DelayChangeHeartBG());
         }
 
-        Transform temTra = ContentRoot.transform.Find("Chapter" + (currChapter + 1));
-        if (temTra != null)
+        Transform nextTra = ContentRoot.transform.Find("Chapter" + (currChapter + 1));
+        if (nextTra != null)
         {
-            FemaleImg.transform.DOMove(new Vector3(temTra.position.x, temTra.position.y, temTra.position.z), 1.1f).SetDelay(3.3f).onComplete = OnCompleteT2;
+            FemaleImg.transform.DOMove(nextTra.position, 1.1f).SetDelay(3.3f).onComplete = OnCompleteT2;
         }
         else
         {
@@ -172,10 +171,10 @@ public class ChapterCutSceneUI : MonoBehaviour {
             // and 25; otherwise no move starts and the screen stays open.
             if (currChapter == 24 || currChapter == 25)
             {
-                temTra = ContentRoot.transform.Find("Chapter" + 24);
-                if (temTra != null)
+                nextTra = ContentRoot.transform.Find("Chapter" + 24);
+                if (nextTra != null)
                 {
-                    FemaleImg.transform.DOMove(new Vector3(temTra.position.x, temTra.position.y, temTra.position.z), 1.1f).SetDelay(3.3f).onComplete = OnCompleteT2;
+                    FemaleImg.transform.DOMove(nextTra.position, 1.1f).SetDelay(3.3f).onComplete = OnCompleteT2;
                 }
                 
             }

@@ -55,7 +55,7 @@ public class ChapterTitleUI : MonoBehaviour {
         GameObject prefab = Resources.Load("Prefabs/ui/zz_" + Singleton<Global>.Instance.ChapterIndex, typeof(GameObject)) as GameObject;
         if (prefab)
         {
-            GameObject objPrefab = Instantiate(prefab, TitleRoot) as GameObject;
+            GameObject objPrefab = Instantiate(prefab, TitleRoot);
             for (int i = 0; i < objPrefab.transform.childCount; ++i)
             {
                 GameObject childItem = objPrefab.transform.GetChild(i).gameObject;

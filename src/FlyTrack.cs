@@ -35,13 +35,13 @@ class FlyTrack
         // heart is a new prefab instance.
         if (FlyObj == null)
         {
-            GameObject ExchangePrefab = Resources.Load("Prefabs/ui/HeartParticle", typeof(GameObject)) as GameObject;
-            this.FlyObj = MonoBehaviour.Instantiate(ExchangePrefab, Parent);
+            GameObject HeartPrefab = Resources.Load("Prefabs/ui/HeartParticle", typeof(GameObject)) as GameObject;
+            this.FlyObj = MonoBehaviour.Instantiate(HeartPrefab, Parent);
         }
 
         if (this.FlyObj)
         {
-            FlyObj.transform.localPosition = new Vector3(Start.x, Start.y, Start.z);
+            FlyObj.transform.localPosition = Start;
 
 
             // fly1 runs only when this tween completes. If this test fails, no tween starts and

@@ -13,7 +13,7 @@ public class LayerAdjust : MonoBehaviour {
         float cScreenWidth = 0;
         float cScreenHeight = 0;
 
-        float cUIRato = 0;
+        float cUIRatio = 0;
 
 
         cScreenWidth = Screen.width;
@@ -25,17 +25,17 @@ public class LayerAdjust : MonoBehaviour {
         // 0.4615, about 1.22.
         if (aspectCurrentRatio < aspectDesignRatio)
         {
-            cUIRato = aspectDesignRatio / aspectCurrentRatio;
+            cUIRatio = aspectDesignRatio / aspectCurrentRatio;
         }
         // On wider screens only iPads change, with x alone stretched by current/design; e.g.
         // 1536x2048 gives 0.75 / 0.5622, about 1.33.
-        if (cUIRato == 0)
+        if (cUIRatio == 0)
         {
 
             string deviceModel = SystemInfo.deviceModel.ToLower().Trim();
             if (deviceModel.StartsWith("ipad"))
             {
-                RectTransform RT_Item = (RectTransform)gameObject.GetComponent<RectTransform>();
+                RectTransform RT_Item = gameObject.GetComponent<RectTransform>();
                 if (RT_Item)
                 {
                     RT_Item.localScale = new Vector3(RT_Item.localScale.x * (aspectCurrentRatio / aspectDesignRatio), RT_Item.localScale.y, RT_Item.localScale.z);
@@ -44,7 +44,7 @@ public class LayerAdjust : MonoBehaviour {
         }
         else
         {
-            gameObject.GetComponent<RectTransform>().localScale = new Vector3(gameObject.GetComponent<RectTransform>().localScale.x * cUIRato, gameObject.GetComponent<RectTransform>().localScale.y * cUIRato, gameObject.GetComponent<RectTransform>().localScale.z);
+            gameObject.GetComponent<RectTransform>().localScale = new Vector3(gameObject.GetComponent<RectTransform>().localScale.x * cUIRatio, gameObject.GetComponent<RectTransform>().localScale.y * cUIRatio, gameObject.GetComponent<RectTransform>().localScale.z);
             
         }
 

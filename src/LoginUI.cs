@@ -50,7 +50,7 @@ public class LoginUI : MonoBehaviour
         JSONObject isNew = Singleton<Global>.Instance.PlayerData.GetField("isNew");
         // The login event is only reported for a reply whose "isNew" field is present and equals
         // 1.
-        if (((bool)isNew) && int.Parse(isNew.ToString()) == 1)
+        if (isNew && int.Parse(isNew.ToString()) == 1)
         {
             FenvaDex.Union.LGGameReportHelper.OnEventLogin("LGCustomAutoTrack-login", true);
         }
