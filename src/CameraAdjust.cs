@@ -10,7 +10,7 @@ public class CameraAdjust : MonoBehaviour {
         float curWidth = 0;
         float curHeight = 0;
 
-        float diaoyongdangqiankuanSX;
+        float uiRatio;
         //得到的值不带单位
 
         curWidth = Screen.width;
@@ -18,19 +18,19 @@ public class CameraAdjust : MonoBehaviour {
 
         // 750/1334 ≈ 0.562. A 1080x2340 screen gives 0.462, which is narrower, so width is matched
         // (0). A 1080x1920 screen gives 0.5625, so height is matched (1).
-        float sx1 = DesignWidth / DesignHeight;
-        float sx2 = curWidth / curHeight;
-        diaoyongdangqiankuanSX = 0;
-        if (sx2 < sx1)
+        float designRatio = DesignWidth / DesignHeight;
+        float currentRatio = curWidth / curHeight;
+        uiRatio = 0;
+        if (currentRatio < designRatio)
         {
-            diaoyongdangqiankuanSX = sx1 / sx2;
+            uiRatio = designRatio / currentRatio;
         }
 
         //更改UI的适配方式
-        UnityEngine.UI.CanvasScaler cs = transform.GetComponent<UnityEngine.UI.CanvasScaler>();
+        CanvasScaler cs = transform.GetComponent<CanvasScaler>();
 
         // Zero means the screen is not narrower than the design ratio.
-        if (diaoyongdangqiankuanSX == 0)
+        if (uiRatio == 0)
         {
             cs.matchWidthOrHeight = 1;
         }

@@ -24,8 +24,8 @@ class FlyEffect
        
         int MinAngle = 30;//飞行条轨迹随机角度最小值
         int MaxAngle = 150;//飞行条轨迹随机角度最大值
-        int MinRaduis = 50;//飞行条轨迹随机半径最小值
-        int MaxRaduis = 80;//飞行条轨迹随机半径最大值
+        int MinRadius = 50;//飞行条轨迹随机半径最小值
+        int MaxRadius = 80;//飞行条轨迹随机半径最大值
         // A Count of zero or less launches nothing.
         Tracks.Clear();
         for (int i = 0; i < Count; i++)
@@ -33,9 +33,9 @@ class FlyEffect
             float Angle = MinAngle + Random.Range(0f, 1f) * (MaxAngle - MinAngle);
             // Each heart gets its own random offset radius in the 50–80 range, so the hearts
             // spread before flying.
-            float Raduis = MinRaduis + Random.Range(0f, 1f) * (MaxRaduis - MinRaduis);
-            float xOff = Mathf.Cos(Angle * Mathf.Deg2Rad) * Raduis;
-            float yOff = Mathf.Sin(Angle * Mathf.Deg2Rad) * Raduis;
+            float Radius = MinRadius + Random.Range(0f, 1f) * (MaxRadius - MinRadius);
+            float xOff = Mathf.Cos(Angle * Mathf.Deg2Rad) * Radius;
+            float yOff = Mathf.Sin(Angle * Mathf.Deg2Rad) * Radius;
             FlyTrack FT = new FlyTrack();
             Vector3 StartOff = new Vector3(xOff, yOff, 0);
             FT.fly(Parent, StartPoint, TargetPoint, StartOff, AS);

@@ -195,10 +195,10 @@ public class QuestionUI : MonoBehaviour {
             }
         }
 
-        JSONObject PlotQes = ConfigTable.Instance.PlotDataTable.GetField(Global.Instance.PlotID.ToString()).GetField("question");
-        if (PlotQes)
+        JSONObject PlotQuestion = ConfigTable.Instance.PlotDataTable.GetField(Global.Instance.PlotID.ToString()).GetField("question");
+        if (PlotQuestion)
         {
-            ChatperTitle.sprite = Global.Instance.LoadTexRes("ui/playing_img/" + PlotQes.str);
+            ChatperTitle.sprite = Global.Instance.LoadTexRes("ui/playing_img/" + PlotQuestion.str);
         }
 
         JSONObject PlotOption = ConfigTable.Instance.PlotDataTable.GetField(Global.Instance.PlotID.ToString()).GetField("option");

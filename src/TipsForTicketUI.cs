@@ -33,8 +33,8 @@ public class TipsForTicketUI : MonoBehaviour
         // Remaining count = config entry "101" value minus player's flagObj.advPrice, e.g. 5 - 2
         // shows 3. Both fields must exist and hold integers or this throws.
         int advPrice = int.Parse(Singleton<Global>.Instance.PlayerData.GetField("flagObj").GetField("advPrice").ToString());
-        int vipPrice = int.Parse(Singleton<ConfigTable>.Instance.BaseDataTable.GetField("101").GetField("value").ToString());
-        TimeLeft.text = "今日剩余"+ (vipPrice- advPrice)+"次";
+        int maxCount = int.Parse(Singleton<ConfigTable>.Instance.BaseDataTable.GetField("101").GetField("value").ToString());
+        TimeLeft.text = "今日剩余"+ (maxCount- advPrice)+"次";
     }
 
     void OnCloseBtn()
