@@ -39,7 +39,7 @@ public class ReviewUI : MonoBehaviour
 
     public ChapterMain _ChapterMain;
 
-    List<JSONObject> reviewChapters;
+    List<JSONObject> reviewEntries;
     int CurIndex = 0;
     JSONObject question_plot;
     JSONObject answer_plot;
@@ -70,23 +70,19 @@ public class ReviewUI : MonoBehaviour
         CurIndex = 0;
         LeftBtn.gameObject.SetActive(false);
         RightBtn.gameObject.SetActive(true);
-        if(null != reviewChapters)
-        {
-            reviewChapters = null;
-        }
-        reviewChapters = new List<JSONObject>();
+        reviewEntries = new List<JSONObject>();
         for(int i = 0; i < Singleton<ConfigTable>.Instance.ReviewDataTable.Count; ++i)
         {
             // Both sides are compared as JSON text, so the config "chapter" value must serialize
             // exactly like the integer ChapterIndex (a quoted string would never match).
             if (Singleton<ConfigTable>.Instance.ReviewDataTable.list[i].GetField("chapter").ToString() == Singleton<Global>.Instance.ChapterIndex.ToString())
             {
-                reviewChapters.Add(Singleton<ConfigTable>.Instance.ReviewDataTable.list[i]);
+                reviewEntries.Add(Singleton<ConfigTable>.Instance.ReviewDataTable.list[i]);
             }
         }
         // Right is shown only when there is a second entry; with 0 or 1 entries no paging is
         // possible.
-        RightBtn.gameObject.SetActive(reviewChapters.Count > 1);
+        RightBtn.gameObject.SetActive(reviewEntries.Count > 1);
         RefreshUI();
     }
 
@@ -96,27 +92,26 @@ public class ReviewUI : MonoBehaviour
     /// </summary>
     void RefreshUI()
     {
-        if (CurIndex >= reviewChapters.Count)
+        if (CurIndex >= reviewEntries.Count)
         {
             question_plot = null;
             A1.SetActive(false);
             A2.SetActive(false);
             return;
         }
-        JSONObject rechapJson = reviewChapters[CurIndex];
-        if(null == rechapJson){ return; }
+        JSONObject reviewEntry = reviewEntries[CurIndex];
+        if(null == reviewEntry){ return; }
         
         // One-based counter, e.g. CurIndex 0 of 3 entries shows "1/3".
-        ChapterIndx.text = (CurIndex + 1) + "/" + reviewChapters.Count;
+        ChapterIndx.text = (CurIndex + 1) + "/" + reviewEntries.Count;
 
-        JSONObject Chapter = rechapJson.GetField("chapter");
-        JSONObject question_name = rechapJson.GetField("question_name");
-        JSONObject answer_name = rechapJson.GetField("answer_name");
-        JSONObject question_image = rechapJson.GetField("question_image");
-        JSONObject answer_image = rechapJson.GetField("answer_image");
-        JSONObject question_title = rechapJson.GetField("question_title");
-        question_plot = rechapJson.GetField("question_plot");
-        answer_plot = rechapJson.GetField("answer_plot");
+        JSONObject question_name = reviewEntry.GetField("question_name");
+        JSONObject answer_name = reviewEntry.GetField("answer_name");
+        JSONObject question_image = reviewEntry.GetField("question_image");
+        JSONObject answer_image = reviewEntry.GetField("answer_image");
+        JSONObject question_title = reviewEntry.GetField("question_title");
+        question_plot = reviewEntry.GetField("question_plot");
+        answer_plot = reviewEntry.GetField("answer_plot");
 
         QuestionTitle.sprite = Singleton<Global>.Instance.LoadTexRes("ui/ending/"+ question_title.ToString());
         // Sizes the title to the sprite's native pixel size, so a missing sprite throws here.
@@ -150,15 +145,15 @@ public class ReviewUI : MonoBehaviour
                 {
                     // plotChoice is keyed by the plot id's JSON text; an answer counts as watched
                     // only when its "over" value parses to a positive integer.
-                    JSONObject choiceorver = plotChoice.GetField(answer_plot.list[0].ToString());
-                    if (null != choiceorver)
+                    JSONObject answerRecord = plotChoice.GetField(answer_plot.list[0].ToString());
+                    if (null != answerRecord)
                     {
-                        JSONObject cho = choiceorver.GetField("over");
-                        if (null != cho)
+                        JSONObject over = answerRecord.GetField("over");
+                        if (null != over)
                         {
                             // int.Parse throws if "over" is stored as anything but a plain
                             // integer.
-                            int val = int.Parse(cho.ToString());
+                            int val = int.Parse(over.ToString());
                             if (val > 0)
                             {
                                 WatchedA.SetActive(true);
@@ -179,13 +174,13 @@ public class ReviewUI : MonoBehaviour
                 JSONObject plotChoice = Singleton<Global>.Instance.PlayerData.GetField("plotChoice");
                 if (null != plotChoice)
                 {
-                    JSONObject choiceorverA = plotChoice.GetField(answer_plot.list[0].ToString());
-                    if (null != choiceorverA)
+                    JSONObject answerRecordA = plotChoice.GetField(answer_plot.list[0].ToString());
+                    if (null != answerRecordA)
                     {
-                        JSONObject choA = choiceorverA.GetField("over");
-                        if (null != choA)
+                        JSONObject overA = answerRecordA.GetField("over");
+                        if (null != overA)
                         {
-                            int valA = int.Parse(choA.ToString());
+                            int valA = int.Parse(overA.ToString());
                             if (valA > 0)
                             {
                                 WatchedA.SetActive(true);
@@ -193,13 +188,13 @@ public class ReviewUI : MonoBehaviour
                         }
                     }
 
-                    JSONObject choiceorverB = plotChoice.GetField(answer_plot.list[1].ToString());
-                    if (null != choiceorverB)
+                    JSONObject answerRecordB = plotChoice.GetField(answer_plot.list[1].ToString());
+                    if (null != answerRecordB)
                     {
-                        JSONObject choB = choiceorverB.GetField("over");
-                        if (null != choB)
+                        JSONObject overB = answerRecordB.GetField("over");
+                        if (null != overB)
                         {
-                            int valB = int.Parse(choB.ToString());
+                            int valB = int.Parse(overB.ToString());
                             if (valB > 0)
                             {
                                 WatchedB.SetActive(true);
@@ -306,7 +301,7 @@ public class ReviewUI : MonoBehaviour
     {
         CurIndex--;
         RightBtn.gameObject.SetActive(true);
-        LeftBtn.gameObject.SetActive(CurIndex == 0 ? false : true);
+        LeftBtn.gameObject.SetActive(CurIndex != 0);
         RefreshUI();
     }
 
@@ -314,7 +309,7 @@ public class ReviewUI : MonoBehaviour
     {
         CurIndex++;
         LeftBtn.gameObject.SetActive(true);
-        RightBtn.gameObject.SetActive(CurIndex == (reviewChapters.Count-1) ? false : true);
+        RightBtn.gameObject.SetActive(CurIndex != (reviewEntries.Count-1));
         RefreshUI();
     }
 }
