@@ -323,7 +323,7 @@ public class LoveQuestionUI : MonoBehaviour
         s3.Append(QuestionRoot.transform.DOScaleY(1.1f, 0.30f));
         s3.Append(QuestionRoot.transform.DOScaleY(1.0f, 0.37f));
 
-        var manager = QuestionRoot.GetComponent<Image>().DOColor(new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.27f).SetDelay(2.23f);
+        QuestionRoot.GetComponent<Image>().DOColor(new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.27f).SetDelay(2.23f);
 
         // The fade ends at 2.77 + 0.43 = 3.2 s. Only then does the question's voice clip start.
         DescTxt.color = new Color(0, 0, 0, 0);
@@ -421,26 +421,26 @@ public class LoveQuestionUI : MonoBehaviour
     // 从表里随机打乱题目顺序并入队
     void RandomList()
     {
-        JSONObject JO = Singleton<ConfigTable>.Instance.LoveQuestionDataTable;
-        List<JSONObject> RandomList = new List<JSONObject>();
+        JSONObject QuestionTable = Singleton<ConfigTable>.Instance.LoveQuestionDataTable;
+        List<JSONObject> Pool = new List<JSONObject>();
         // Questions left from a run that was left early are dropped, so each run is fresh.
         QuestionList.Clear();
         int i;
-        for (i = 0; i < JO.list.Count; i++)
+        for (i = 0; i < QuestionTable.list.Count; i++)
         {
-            RandomList.Add(JO.list[i]);
+            Pool.Add(QuestionTable.list[i]);
         }
 
-        int iMax = RandomList.Count;
-        // Picks random remaining entries and moves them from RandomList into QuestionList until
+        int iMax = Pool.Count;
+        // Picks random remaining entries and moves them from Pool into QuestionList until
         // every table entry has been taken once.
         while (QuestionList.Count < iMax)
         {
-            int Idx = UnityEngine.Random.Range(0, RandomList.Count);
-            if (!QuestionList.Contains(RandomList[Idx]))
+            int Idx = UnityEngine.Random.Range(0, Pool.Count);
+            if (!QuestionList.Contains(Pool[Idx]))
             {
-                QuestionList.Add(RandomList[Idx]);
-                RandomList.Remove(RandomList[Idx]);
+                QuestionList.Add(Pool[Idx]);
+                Pool.Remove(Pool[Idx]);
             }
         }
     }

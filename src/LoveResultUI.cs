@@ -5,8 +5,7 @@ using UnityEngine.UI;
 public class LoveResultUI : MonoBehaviour
 {
     /// <summary>
-    /// Comments sit above the class-level members; the first member is LoveTestFristPage, the start
-    /// page that the back button shows again.
+    /// The start page that the back button shows again.
     /// </summary>
     public GameObject LoveTestFristPage;
     public Button BackBtn;
@@ -33,15 +32,15 @@ public class LoveResultUI : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        JSONObject propose = Singleton<ConfigTable>.Instance.Score2Item(Singleton<Global>.Instance.LoveQuestionAnswer);
-        ResultBgImg.sprite = Singleton<Global>.Instance.LoadTexRes("ui/lovetest_img/" + propose.GetField("title").ToString());
-        ResultImg.sprite = Singleton<Global>.Instance.LoadTexRes("ui/lovetest_img/" + propose.GetField("picture").ToString());
-        OverheadTxt.text = "超过了全国" + propose.GetField("percent").ToString() + "%的人";
+        JSONObject scoreItem = Singleton<ConfigTable>.Instance.Score2Item(Singleton<Global>.Instance.LoveQuestionAnswer);
+        ResultBgImg.sprite = Singleton<Global>.Instance.LoadTexRes("ui/lovetest_img/" + scoreItem.GetField("title").ToString());
+        ResultImg.sprite = Singleton<Global>.Instance.LoadTexRes("ui/lovetest_img/" + scoreItem.GetField("picture").ToString());
+        OverheadTxt.text = "超过了全国" + scoreItem.GetField("percent").ToString() + "%的人";
 
         // maxAnswer is the stored best score; the start page reads -1 as never tested, so any
         // score above it gets reported.
-        int MaxAward = int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("maxAnswer").ToString());
-        if (Singleton<Global>.Instance.LoveQuestionAnswer > MaxAward) //上报最高答题奖励
+        int MaxAnswer = int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("maxAnswer").ToString());
+        if (Singleton<Global>.Instance.LoveQuestionAnswer > MaxAnswer) //上报最高答题奖励
         {
             // Only the server copy is updated here; PlayerData's maxAnswer stays the same until
             // new data replaces "propose".
@@ -52,7 +51,7 @@ public class LoveResultUI : MonoBehaviour
 
         // The event is logged only when the score item carries an id; level "4" marks the result
         // page, and "3" on the start button marks the quiz start.
-        JSONObject id = propose.GetField("id");
+        JSONObject id = scoreItem.GetField("id");
         if (id != null)
         {
             FenvaDex.Union.LGLogManager.OnEventV3(

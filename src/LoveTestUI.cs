@@ -60,9 +60,9 @@ public class LoveTestUI : MonoBehaviour {
         }
 
         //答题最高奖励
-        int MaxAward = int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("maxAnswer").ToString());
+        int MaxAnswer = int.Parse(Singleton<Global>.Instance.PlayerData.GetField("propose").GetField("maxAnswer").ToString());
         // -1 means no past result, which shows the untested picture in place of the score group.
-        if (MaxAward == -1)
+        if (MaxAnswer == -1)
         {
             scoreGrp.SetActive(false);
             unTestImg.SetActive(true);
@@ -71,9 +71,9 @@ public class LoveTestUI : MonoBehaviour {
         {
             scoreGrp.SetActive(true);
             unTestImg.SetActive(false);
-            JSONObject propose = Singleton<ConfigTable>.Instance.Score2Item(MaxAward);
-            LoveTestScore.sprite = Singleton<Global>.Instance.LoadTexRes("ui/lovetest_img/" + propose.GetField("picture").ToString());
-            LoveTestScoreBG.sprite = Singleton<Global>.Instance.LoadTexRes("ui/lovetest_img/" + propose.GetField("title").ToString());
+            JSONObject scoreItem = Singleton<ConfigTable>.Instance.Score2Item(MaxAnswer);
+            LoveTestScore.sprite = Singleton<Global>.Instance.LoadTexRes("ui/lovetest_img/" + scoreItem.GetField("picture").ToString());
+            LoveTestScoreBG.sprite = Singleton<Global>.Instance.LoadTexRes("ui/lovetest_img/" + scoreItem.GetField("title").ToString());
         }
     }
     #region UI事件管理
