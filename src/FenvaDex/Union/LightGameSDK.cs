@@ -181,10 +181,9 @@ namespace FenvaDex.Union
             // sent.
             AndroidJavaObject defaultOperate = androidJavaClass.GetStatic<AndroidJavaObject>("START");
 
-            LGScreenRecordOperate cur = recordDTO.Operate;
             // Each C# value maps to the Java enum constant of the same name. A new C# value needs
             // its own case here, or it is sent as START.
-            switch (cur)
+            switch (recordDTO.Operate)
             {
                 case LGScreenRecordOperate.START:
                     defaultOperate = androidJavaClass.GetStatic<AndroidJavaObject>("START");
@@ -368,8 +367,7 @@ namespace FenvaDex.Union
             int size = javaObject.Call<int>("size");
             for (int i = 0; i < size; i++)
             {
-                string temp = javaObject.Call<string>("get", new object[] { i });
-                stringList.Add(temp);
+                stringList.Add(javaObject.Call<string>("get", new object[] { i }));
             }
             return stringList;
         }
@@ -421,7 +419,6 @@ namespace FenvaDex.Union
                 {
                     return;
                 }
-                LGAIVideoEditorShareResult editorShareResult = new LGAIVideoEditorShareResult();
                 UnityDispatcher.PostTask(() =>
                 {
                     videoEditorShareCallback.OnEditingProgress(progress);
