@@ -7,11 +7,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test a job (DESIGN §8), played through the example's scenes.</summary>
+/// <summary>One short test a job, played through the example's scenes.</summary>
 public class JobTests : GameTest
 {
     [Fact]
-    public void Job01_login_enters_under_the_sdk_id_and_opens_the_chapter_screen()
+    public void Login_enters_under_the_sdk_id_and_opens_the_chapter_screen()
     {
         Assert.NotNull(ConfigTable.Instance.PlotDataTable);
         Assert.True(Guid.TryParse(Global.Instance.token, out _));
@@ -27,7 +27,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_chapter_screen_shows_a_new_players_progress_buttons_and_tickets()
+    public void Chapter_screen_shows_a_new_players_progress_buttons_and_tickets()
     {
         Login();
         Assert.Equal("0%", Text("ChapterMain/ProgressTxt"));
@@ -50,7 +50,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_a_tab_moves_the_carousel_and_a_tab_past_the_reachable_one_is_ignored()
+    public void A_tab_moves_the_carousel_and_a_tab_past_the_reachable_one_is_ignored()
     {
         LoginAt(3, 0);
         Assert.Equal(-195f, Find<ChapterMain>().ChapterTabList.content.localPosition.x);
@@ -70,7 +70,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_continue_plays_the_new_players_plot_and_its_end_opens_the_question()
+    public void Continue_plays_the_new_players_plot_and_its_end_opens_the_question()
     {
         Login();
         Tap("ChapterMain/ContinueBtn");
@@ -87,7 +87,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_start_spends_a_point_to_unlock_the_next_chapter()
+    public void Start_spends_a_point_to_unlock_the_next_chapter()
     {
         LoginAt(1, 1, point: 1);
         Assert.True(Shown("ChapterMain/StartBtn"));
@@ -99,7 +99,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_again_replays_after_one_ad_then_free()
+    public void Again_replays_after_one_ad_then_free()
     {
         LoginAt(2, 0);
         Tap("Tab_1/Button");
@@ -126,7 +126,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_plot_question_shows_percentages_takes_a_pick_and_pays_for_the_answer()
+    public void Plot_question_shows_percentages_takes_a_pick_and_pays_for_the_answer()
     {
         Login();
         Tap("ChapterMain/ContinueBtn");
@@ -148,7 +148,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_choice_panel_continues_and_next_passes_the_chapter_into_the_cut_scene()
+    public void Choice_panel_continues_and_next_passes_the_chapter_into_the_cut_scene()
     {
         Login();
         Tap("ChapterMain/ContinueBtn");
@@ -169,7 +169,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_cut_scene_walks_to_the_next_tile_flies_hearts_and_closes()
+    public void Cut_scene_walks_to_the_next_tile_flies_hearts_and_closes()
     {
         LoginAt(2, 0);
         ChapterCutSceneUI cut = Find<ChapterCutSceneUI>();
@@ -191,7 +191,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_hd_unlocks_after_one_ad_and_the_stream_follows_it()
+    public void HD_unlocks_after_one_ad_and_the_stream_follows_it()
     {
         LoginAt(2, 0);
         Tap("HDBtn");
@@ -218,7 +218,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_review_pages_and_replays_an_answer_in_review_mode()
+    public void Review_pages_and_replays_an_answer_in_review_mode()
     {
         LoginAt(1, 1);
         Tap("Tab_1/Button");
@@ -242,7 +242,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_love_test_quiz_reports_the_score_and_claims_the_reward()
+    public void Love_test_quiz_reports_the_score_and_claims_the_reward()
     {
         Login();
         Tap("LoveTestBtn");
@@ -280,7 +280,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_skip_asks_for_one_ad_then_skips_free_and_a_refusal_resumes()
+    public void Skip_asks_for_one_ad_then_skips_free_and_a_refusal_resumes()
     {
         Login();
         Tap("ChapterMain/ContinueBtn");
@@ -303,7 +303,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_tickets_offer_an_ad_that_pays_a_bonus()
+    public void Tickets_offer_an_ad_that_pays_a_bonus()
     {
         Login();
         Tap("GetTicketBtn");
@@ -318,7 +318,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job15_a_downloaded_share_movie_and_a_screen_recording_are_shared()
+    public void A_downloaded_share_movie_and_a_screen_recording_are_shared()
     {
         Login();
         Tap("RecBtn");
@@ -344,7 +344,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job16_full_screen_ad_is_loaded_shown_and_reloaded_after_close()
+    public void Full_screen_ad_is_loaded_shown_and_reloaded_after_close()
     {
         Login();
         AdMgr adMgr = Find<AdMgr>();
@@ -357,7 +357,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job17_screen_fit_matches_width_and_scales_the_layer_on_a_narrow_screen()
+    public void Screen_fit_matches_width_and_scales_the_layer_on_a_narrow_screen()
     {
         Game.Start(Dir, width: 1080, height: 2340);
         Assert.Equal(0f, Find<CanvasScaler>().matchWidthOrHeight);
@@ -368,7 +368,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job18_sdk_wrapper_checks_recording_shares_an_edited_video_and_shows_the_float_window()
+    public void Sdk_wrapper_checks_recording_shares_an_edited_video_and_shows_the_float_window()
     {
         LGScreenRecordResult supported = LightGameSDK.CheckSupScreenReocrd();
         Assert.Equal(0, supported.Errno);
