@@ -26,7 +26,7 @@ public class ChapterTitleUI : MonoBehaviour {
     /// Queue of pieces to reveal, in order; each entry's fTime is the pause after that piece
     /// appears.
     /// </summary>
-    List<CharInfo> CharType = new List<CharInfo>();
+    List<CharInfo> CharQueue = new List<CharInfo>();
 
     // Use this for initialization
     void Start ()
@@ -65,14 +65,14 @@ public class ChapterTitleUI : MonoBehaviour {
                 // children start hidden and are revealed 0.1 s apart. A group of 4 letters takes
                 // 0.7 + 4 * 0.1 = 1.1 s.
                 item.fTime = 0.7f;
-                CharType.Add(item);
+                CharQueue.Add(item);
                 for (int j = 0; j < childItem.transform.childCount; ++j)
                 {
                     CharInfo item2;
                     item2.obj = childItem.transform.GetChild(j).gameObject;
                     item2.fTime = 0.1f;
                     childItem.transform.GetChild(j).gameObject.SetActive(false);
-                    CharType.Add(item2);
+                    CharQueue.Add(item2);
                 }
             }
             StartCoroutine(ShowChar());
@@ -100,11 +100,11 @@ public class ChapterTitleUI : MonoBehaviour {
     /// </summary>
     IEnumerator ShowChar()
     {
-        while (CharType.Count > 0)
+        while (CharQueue.Count > 0)
         {
-            CharInfo item = CharType[0];
+            CharInfo item = CharQueue[0];
             item.obj.SetActive(true);
-            CharType.RemoveAt(0);
+            CharQueue.RemoveAt(0);
             TypeSnd.Play();
             yield return new WaitForSeconds(item.fTime);
         }
